@@ -1,0 +1,250 @@
+using UnityEngine;
+using System.Collections.Generic;
+using PathologicalGames;
+using System;
+using UniRx;
+
+public class WorldMaker : MonoBehaviour
+{
+	[SerializeField]
+	List<GameObject> WorldBlocksPrefabs;
+
+	[SerializeField]
+	GameObject WorldBlockPrefab;
+
+	[SerializeField]
+	SpawnPool worldBlocksPool;
+
+	[SerializeField]
+	Transform worldRoot;
+
+	[SerializeField]
+	float distanceAhead = 1000;
+
+	[SerializeField]
+	float distanceAheadCloud = 600;
+
+	[SerializeField]
+	float cloudStartHeight = 300;
+
+	[SerializeField]
+	float distancePast = 200;
+
+	[SerializeField]
+	float startBackwardOffset = 20;
+
+	[Header("Clouds")]
+	[SerializeField]
+	private List<GameObject> CloudBlocksPrefabs;
+
+	[SerializeField]
+	SpawnPool cloudBlocksPool;
+
+	List<WorldTileBlock> worldObjects;
+	LinkedList<WorldTileBlock> blockList;
+	LinkedList<Transform> cloudBlockList;
+
+	Vector3 latestPoint;
+	Vector3 latestPointCloud;
+
+	PlayerCar player;
+
+	void Awake()
+	{
+		worldObjects = new List<WorldTileBlock>();
+		blockList = new LinkedList<WorldTileBlock>();
+		cloudBlockList = new LinkedList<Transform>();
+
+		foreach (GameObject cloudPrefab in CloudBlocksPrefabs)
+		{
+			var rend = cloudPrefab.GetComponent<MeshRenderer>();
+			rend.receiveShadows = false;
+			rend.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
+		}
+
+	}
+
+	void Start()
+	{
+		PlayerProxy.Instance.CurrentPlayer.Subscribe(a =>
+		{
+			if (a != null)
+				InitCar(a);
+		}).AddTo(gameObject);
+
+		InitWorld();
+		InitCloud();
+
+	}
+
+	void InitCar(PlayerCar newCar)
+	{
+		player = newCar;
+	}
+
+	void Update()
+	{
+		UpdateWorld();
+		UpdateCloud();
+
+	}
+	void InitWorld()
+	{
+
+		Vector3 buildPoint = Vector3.zero - startBackwardOffset * Vector3.forward;
+
+		float currentLength = 0f;
+		while (currentLength < distanceAhead)
+		{
+			Transform tr = worldBlocksPool.Spawn(WorldBlockPrefab);
+			WorldTileBlock bl = tr.GetComponent<WorldTileBlock>();
+
+			tr.SetParent(worldRoot);
+			tr.position = buildPoint - bl.StartPoint.localPosition;
+			
+			latestPoint = buildPoint + bl.EndPoint.localPosition;
+
+			buildPoint.z = bl.EndPoint.position.z;
+			currentLength += Mathf.Abs(bl.EndPoint.position.z - bl.StartPoint.position.z);
+			worldObjects.Add(bl);
+			blockList.AddLast(bl);
+		}
+	}
+
+
+	void UpdateWorld()
+	{
+		if (player == null)
+			return;
+
+		float currentLength = 0f;
+		int i = 0;
+
+		WorldTileBlock block;
+		block = blockList.First.Value;
+
+		while (block.transform.position.z + block.EndPoint.localPosition.z + distancePast < player.transform.position.z)
+		{
+			LinkedListNode<WorldTileBlock> node;
+			node = blockList.First;
+			worldBlocksPool.Despawn(node.Value.transform, worldBlocksPool.transform);
+			blockList.RemoveFirst();
+
+			block = blockList.First.Value;
+		}
+
+		while (latestPoint.z - player.transform.position.z < distanceAhead)
+		{
+			Transform tr;
+
+			tr = worldBlocksPool.Spawn(WorldBlockPrefab);
+
+			tr.SetParent(worldRoot);
+			tr.position = latestPoint; 
+
+			WorldTileBlock bl;
+			bl = tr.GetComponent<WorldTileBlock>();
+
+			latestPoint = latestPoint + bl.EndPoint.localPosition;
+
+			currentLength += Mathf.Abs(bl.EndPoint.position.z - bl.StartPoint.position.z);
+
+			blockList.AddLast(bl);
+			i++;
+		}
+	}
+
+	void InitCloud()
+	{
+		Vector3 buildPoint = Vector3.zero + new Vector3(-40, cloudStartHeight, 100);
+
+		latestPointCloud = buildPoint;
+
+		prevPos = player == null ? Vector3.zero : player.transform.position;
+	}
+
+	Vector3 prevPos;
+	static bool fullDown = false;
+	void UpdateCloud()
+	{
+		if (player == null)
+			return;
+
+		if (player.transform.position.y < prevPos.y)
+		{
+			if (player.transform.localPosition.y > cloudStartHeight)
+			{
+				fullDown = true;
+			}
+			else
+			{
+				fullDown = false;
+			}
+		}
+		else
+		{
+			fullDown = false;
+		}
+		prevPos = player.transform.position;
+
+		if (cloudBlockList.Count > 0)
+		{
+			Transform block;
+			block = cloudBlockList.First.Value;
+			while (block.transform.position.z + distancePast < player.transform.position.z)
+			{
+				LinkedListNode<Transform> node;
+				node = cloudBlockList.First;
+				cloudBlocksPool.Despawn(node.Value.transform, cloudBlocksPool.transform);
+				cloudBlockList.RemoveFirst();
+
+				block = cloudBlockList.First.Value;
+			}
+		}
+
+        while (latestPointCloud.z - player.transform.position.z < distanceAheadCloud)
+        {
+            Transform tr;
+
+            tr = cloudBlocksPool.Spawn(CloudBlocksPrefabs[UnityEngine.Random.Range(0, CloudBlocksPrefabs.Count)]);
+            tr.SetParent(worldRoot);
+            tr.position = latestPointCloud;
+            var newPos = tr.position;
+
+            newPos.y = player.transform.localPosition.y > cloudStartHeight ? player.transform.localPosition.y : cloudStartHeight;
+            tr.position = newPos;
+            cloudBlockList.AddLast(tr);
+            if (fullDown)
+            for (int i = 1; player.transform.localPosition.y - cloudStartHeight > i * 200; i++)
+            {
+
+                tr = cloudBlocksPool.Spawn(CloudBlocksPrefabs[UnityEngine.Random.Range(0, CloudBlocksPrefabs.Count)]);
+				tr.SetParent(worldRoot);
+				tr.position = latestPointCloud;
+				newPos = tr.position;
+                newPos.y = player.transform.localPosition.y - i * 200;
+                tr.position = newPos;
+                cloudBlockList.AddLast(tr);
+
+
+            }
+
+            latestPointCloud = latestPointCloud + new Vector3(0f, 0f, 200f);
+        }
+    }
+
+    public void ClearAndBuild()
+    {
+
+        foreach (var worldBlock in blockList)
+            worldBlocksPool.Despawn(worldBlock.transform, worldBlocksPool.transform);
+
+        blockList.Clear();
+        foreach (var cloudBlock in cloudBlockList)
+            cloudBlocksPool.Despawn(cloudBlock, cloudBlocksPool.transform);
+
+        cloudBlockList.Clear();
+        InitWorld();
+        InitCloud();
+    }
+}
