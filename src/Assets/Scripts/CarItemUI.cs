@@ -44,11 +44,11 @@ public class CarItemUI : MonoBehaviour, IPointerClickHandler {
         carGO = Instantiate<GameObject>(skinRes, carRoot, false);
     }
 
-    public void SetSelection(bool isSelected) {
-        selectionIndicator.enabled = isSelected;
+    public void SetSelection(bool selected) {
+        selectionIndicator.enabled = selected;
     }
-    public void SetCurrent(bool isCurrent) {
-        currentCarIndicator.enabled = isCurrent;
+    public void SetCurrent(bool current) {
+        currentCarIndicator.enabled = current;
     }
     public void SetPrice(int price) {
         if (price == 0) {

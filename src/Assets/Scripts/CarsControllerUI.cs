@@ -168,12 +168,12 @@ public class CarsControllerUI : MonoBehaviour {
 
     /* AUTO POSITIONING */
 
-    public void MoveTo(int carIndex, bool force = false) {
+    public void MoveTo(int carIndex, bool instantMove = false) {
         if (carIndex < 0 || carIndex >= carsPositions.Count)
             return;
 
         var dest = carsPositions[carIndex];
-        MoveTo(dest, force);
+        MoveTo(dest, instantMove);
     }
 
     private void MoveTo(float dest, bool force = false) {

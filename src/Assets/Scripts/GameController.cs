@@ -39,6 +39,7 @@ public class GameController : MonoBehaviour
 	public enum State
 	{
 		Undefined,
+		Initializing,
 		MainMenu,
 		WaitForStart,
 		Tutorial,

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using DG.Tweening;
 using DoozyUI;

@@ -202,6 +202,7 @@ public class GearBox
 
 	    boosterTime = currentConfig.NitroTime;
 	    StartAcceleration = gameData.CurrentWorld.car.GetCurrentEngineAcc();
+	    MaxSpeed = gameData.CurrentWorld.car.GetCurrentSpeed();
 	    boostPercentage = gameData.CurrentWorld.car.GetCurrentNitro() ;
 	    NextGearTimer = Mathf.Pow(currentConfig.StartAmount, 1 / TimePower) * currentConfig.TotalTime;
 	    isTapAllowed = true;

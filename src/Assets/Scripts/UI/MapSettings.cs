@@ -16,6 +16,13 @@ public class MapSettings : ScriptableObject
 	}
 }
 
+public enum EMapLocationType
+{
+	Locked,
+	Current,
+	Unlocked
+}
+
 [Serializable]
 public class	MapLocation
 {

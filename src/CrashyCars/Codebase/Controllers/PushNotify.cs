@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using VoxelBusters.NativePlugins;
 using I2.Loc;
-using Constants;
+using static Constants;
 
 public class PushNotify
 {

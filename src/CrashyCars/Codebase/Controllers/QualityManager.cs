@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using UnityEngine.SceneManagement;
-using Constants;
+using static Constants;
 
 public class QualityManager : MonoBehaviour
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UniRx;
 
 public class BadgesUI : MonoBehaviour
 {
@@ -15,6 +16,16 @@ public class BadgesUI : MonoBehaviour
 
     void Start()
     {
+        gameData = GameData.Instance;
+        engineBadge = badgesList[0];
+        gearsboxBadge = badgesList[1];
+        aeroBadge = badgesList[2];
+        offlineBadge = badgesList[3];
+        nitroBadge = badgesList[4];
+
+        gameData.ObserveEveryValueChanged(a => a.Coins)
+            .Subscribe(a => UpdateBadgesIcon())
+            .AddTo(gameObject);
     }
 
     public void UpdateBadgesIcon()

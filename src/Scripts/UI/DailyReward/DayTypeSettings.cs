@@ -13,6 +13,13 @@ public class DayTypeSettings : ScriptableObject
     }
 }
 
+public enum EDayType
+{
+    Collected,
+    Current,
+    ToCollect
+}
+
 [Serializable]
 public class DayType
 {

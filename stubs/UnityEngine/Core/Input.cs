@@ -1,0 +1,108 @@
+// Stand-in for UnityEngine.Input: presses set by the host for one frame, held keys, touch count, mouse position.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Input
+    {
+        static readonly HashSet<int> mouseDown = new HashSet<int>();
+        static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
+        static int touches;
+
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static Vector3 mousePosition { get; private set; }
+
+        public static int touchCount
+        {
+            get { return touches; }
+        }
+
+        public static bool anyKeyDown
+        {
+            get { return keysDown.Count > 0 || mouseDown.Count > 0; }
+        }
+
+        public static bool anyKey
+        {
+            get { return keysDown.Count > 0 || keysHeld.Count > 0 || mouseDown.Count > 0; }
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return mouseDown.Contains(button);
+        }
+
+        public static bool GetMouseButton(int button)
+        {
+            return mouseDown.Contains(button);
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return false;
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return keysDown.Contains(key);
+        }
+
+        public static bool GetKey(KeyCode key)
+        {
+            return keysHeld.Contains(key) || keysDown.Contains(key);
+        }
+
+        public static bool GetKeyUp(KeyCode key)
+        {
+            return false;
+        }
+
+        public static void PressMouseButton(int button)
+        {
+            mouseDown.Add(button);
+        }
+
+        public static void PressKey(KeyCode key)
+        {
+            keysDown.Add(key);
+        }
+
+        public static void HoldKey(KeyCode key, bool held)
+        {
+            if (held)
+            {
+                keysHeld.Add(key);
+            }
+            else
+            {
+                keysHeld.Remove(key);
+            }
+        }
+
+        public static void SetTouchCount(int n)
+        {
+            touches = n;
+        }
+
+        public static void SetMousePosition(Vector3 position)
+        {
+            mousePosition = position;
+        }
+
+        internal static void EndFrame()
+        {
+            mouseDown.Clear();
+            keysDown.Clear();
+            touches = 0;
+        }
+
+        internal static void ResetAll()
+        {
+            EndFrame();
+            keysHeld.Clear();
+            multiTouchEnabled = true;
+            mousePosition = Vector3.zero;
+        }
+    }
+}

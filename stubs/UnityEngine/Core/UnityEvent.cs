@@ -1,0 +1,194 @@
+// Stand-in for UnityEngine.Events: UnityEvent (runtime listeners and the inspector's persistent calls), UnityAction.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        sealed class PersistentCall
+        {
+            public Object target;
+            public string methodName;
+        }
+
+        readonly List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
+        public void AddPersistentListener(Object target, string methodName)
+        {
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+        }
+
+        public int GetPersistentEventCount()
+        {
+            return persistentCalls.Count;
+        }
+
+        public Object GetPersistentTarget(int index)
+        {
+            return persistentCalls[index].target;
+        }
+
+        public string GetPersistentMethodName(int index)
+        {
+            return persistentCalls[index].methodName;
+        }
+
+        public abstract void RemoveAllListeners();
+
+        internal UnityEventBase CloneWith(Func<Object, Object> remap)
+        {
+            UnityEventBase copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
+            foreach (PersistentCall call in persistentCalls)
+            {
+                copy.persistentCalls.Add(new PersistentCall { target = remap(call.target), methodName = call.methodName });
+            }
+            return copy;
+        }
+
+        protected void InvokePersistent(object[] args)
+        {
+            foreach (PersistentCall call in persistentCalls.ToArray())
+            {
+                if (call.target == null)
+                {
+                    continue;
+                }
+                MethodInfo best = null;
+                for (Type t = call.target.GetType(); t != null && best == null; t = t.BaseType)
+                {
+                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (m.Name != call.methodName || m.IsGenericMethodDefinition)
+                        {
+                            continue;
+                        }
+                        ParameterInfo[] ps = m.GetParameters();
+                        if (ps.Length == args.Length && (args.Length == 0 || args[0] == null || ps[0].ParameterType.IsInstanceOfType(args[0])))
+                        {
+                            best = m;
+                            break;
+                        }
+                        if (ps.Length == 0 && best == null)
+                        {
+                            best = m;
+                        }
+                    }
+                }
+                if (best == null)
+                {
+                    Debug.LogError("Persistent call target method '" + call.methodName + "' not found on " + call.target.name);
+                    continue;
+                }
+                try
+                {
+                    best.Invoke(call.target, BindingFlags.DoNotWrapExceptions, null, best.GetParameters().Length == 0 ? null : args, null);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<UnityAction> listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call)
+        {
+            listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction call)
+        {
+            listeners.Remove(call);
+        }
+
+        public override void RemoveAllListeners()
+        {
+            listeners.Clear();
+        }
+
+        public void Invoke()
+        {
+            InvokePersistent(Array.Empty<object>());
+            foreach (UnityAction a in listeners.ToArray())
+            {
+                a();
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            listeners.Remove(call);
+        }
+
+        public override void RemoveAllListeners()
+        {
+            listeners.Clear();
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            InvokePersistent(new object[] { arg0 });
+            foreach (UnityAction<T0> a in listeners.ToArray())
+            {
+                a(arg0);
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        readonly List<UnityAction<T0, T1>> listeners = new List<UnityAction<T0, T1>>();
+
+        public void AddListener(UnityAction<T0, T1> call)
+        {
+            listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0, T1> call)
+        {
+            listeners.Remove(call);
+        }
+
+        public override void RemoveAllListeners()
+        {
+            listeners.Clear();
+        }
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            InvokePersistent(new object[] { arg0, arg1 });
+            foreach (UnityAction<T0, T1> a in listeners.ToArray())
+            {
+                a(arg0, arg1);
+            }
+        }
+    }
+}
