@@ -20,6 +20,7 @@ namespace UnityEngine.Events
         {
             public Object target;
             public string methodName;
+            public object[] arguments;
         }
 
         readonly List<PersistentCall> persistentCalls = new List<PersistentCall>();
@@ -27,6 +28,12 @@ namespace UnityEngine.Events
         public void AddPersistentListener(Object target, string methodName)
         {
             persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+        }
+
+        // The inspector's static argument (a bool, int, float, string or object set on the call) in place of the event's.
+        public void AddPersistentListener(Object target, string methodName, object argument)
+        {
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, arguments = new[] { argument } });
         }
 
         public int GetPersistentEventCount()
@@ -51,15 +58,16 @@ namespace UnityEngine.Events
             UnityEventBase copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
             foreach (PersistentCall call in persistentCalls)
             {
-                copy.persistentCalls.Add(new PersistentCall { target = remap(call.target), methodName = call.methodName });
+                copy.persistentCalls.Add(new PersistentCall { target = remap(call.target), methodName = call.methodName, arguments = call.arguments });
             }
             return copy;
         }
 
-        protected void InvokePersistent(object[] args)
+        protected void InvokePersistent(object[] eventArgs)
         {
             foreach (PersistentCall call in persistentCalls.ToArray())
             {
+                object[] args = call.arguments ?? eventArgs;
                 if (call.target == null)
                 {
                     continue;
