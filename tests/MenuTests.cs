@@ -1,3 +1,5 @@
+using System.Linq;
+using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests
@@ -11,6 +13,16 @@ public class MenuTests
         Assert.Contains("CoinsLabel: " + GameSettings.Instance.InitCoins, screen);
         Assert.Contains("Record: 0", screen);
         Assert.Contains("UnlockDistance: 1000", screen);
+        var progress = UnityEngine.Object.FindObjectsOfType<Image>().First(i => i.name == "UnlockProgress");
+        Assert.Equal(0f, progress.fillAmount);
+
+        // after a race: the record and the unlock progress it makes
+        GameHost.PlayRace();
+        int distance = (int)GameHost.Car.Distance;
+        GameHost.Click("Collect");
+        RaceTests.RunUntil(() => GameHost.Screen.Contains("[StartScreen]"), 5);
+        Assert.Contains("Record: " + distance, GameHost.Screen);
+        Assert.Equal(distance / 1000f, progress.fillAmount, 4);
         Assert.Equal(0, UnityEngine.Debug.ErrorCount);
     }
 }
