@@ -21,8 +21,15 @@ public static class Program
             if (line.Length == 0 || line.StartsWith("#"))
                 continue;
             Console.WriteLine("> " + line);
-            if (!Do(line))
-                break;
+            try
+            {
+                if (!Do(line))
+                    break;
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e is System.Reflection.TargetInvocationException ? e.InnerException : e);
+            }
         }
         EngineLoop.Quit();
     }
