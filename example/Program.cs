@@ -113,12 +113,14 @@ public static class Program
             toggle.isOn = !toggle.isOn;
         else if (button != null && button.IsInteractable())
             button.onClick.Invoke();
+        else if (toggle != null || button != null || uiButton != null && !uiButton.Interactable)
+            Console.WriteLine(parts[0] + " is not interactable");
         else if (uiButton != null)
             uiButton.Click();
         else if (handler != null)
             handler.OnPointerClick(null);
         else
-            return toggle != null || button != null;
+            return false;
         return true;
     }
 
@@ -140,7 +142,7 @@ public static class Program
         foreach (var group in groups)
             sb.AppendLine("[" + group.Key + "] " + string.Join(" | ", group.Value));
         var buttons = UnityEngine.Object.FindObjectsOfType<Transform>()
-            .Where(t => Shown(t.gameObject) && (t.GetComponent<Selectable>() != null || t.GetComponent<UIButton>() != null))
+            .Where(t => Shown(t.gameObject) && (t.GetComponent<Selectable>() != null || t.GetComponent<UIButton>() != null || t.GetComponent<IPointerClickHandler>() != null))
             .Select(t => t.name + (IsInteractable(t.gameObject) ? "" : " (off)"));
         sb.AppendLine("[buttons] " + string.Join(", ", buttons));
         return sb.ToString();
@@ -150,6 +152,6 @@ public static class Program
     {
         var selectable = go.GetComponent<Selectable>();
         var uiButton = go.GetComponent<UIButton>();
-        return selectable != null ? selectable.IsInteractable() : uiButton.Interactable;
+        return selectable != null ? selectable.IsInteractable() : uiButton == null || uiButton.Interactable;
     }
 }
