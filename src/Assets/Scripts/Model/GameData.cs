@@ -305,6 +305,7 @@ public class GameData
 
         GameData newData = new GameData();
         newData.Init();
+
         newData.Save();
 
         return newData;
