@@ -1,3 +1,4 @@
+// Job 1: the main menu on a fresh save, and after a race.
 using System.Linq;
 using UnityEngine.UI;
 using Xunit;
