@@ -287,36 +287,19 @@ namespace UnityEngine
         {
             List<Coroutine> current = queue;
             queue = new List<Coroutine>();
-            List<Coroutine> due = new List<Coroutine>();
-            foreach (Coroutine c in current)
-            {
-                if (c.done)
-                {
-                    continue;
-                }
-                if (Due(c))
-                {
-                    due.Add(c);
-                }
-                else
-                {
-                    queue.Add(c);
-                }
-            }
-            foreach (Coroutine c in due)
-            {
-                if (!c.done)
-                {
-                    c.wait = Coroutine.Wait.None;
-                    Step(c);
-                }
-            }
+            Resume(current, Due, queue);
         }
 
         internal static void RunEndOfFrame()
         {
             List<Coroutine> current = endQueue;
             endQueue = new List<Coroutine>();
+            Resume(current, c => Time.frameCount >= c.resumeFrame, endQueue);
+        }
+
+        // Steps, in the order they yielded, the coroutines of current that are due; the others wait on in waiting.
+        static void Resume(List<Coroutine> current, Func<Coroutine, bool> isDue, List<Coroutine> waiting)
+        {
             List<Coroutine> due = new List<Coroutine>();
             foreach (Coroutine c in current)
             {
@@ -324,13 +307,13 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (Time.frameCount >= c.resumeFrame)
+                if (isDue(c))
                 {
                     due.Add(c);
                 }
                 else
                 {
-                    endQueue.Add(c);
+                    waiting.Add(c);
                 }
             }
             foreach (Coroutine c in due)
