@@ -375,6 +375,13 @@ public class MenuJobsTests
         Assert.Equal(1, NPBinding.Utility.RateMyApp.ReviewsAsked);
         Assert.DoesNotContain("RateUs", Buttons());
         Assert.False((bool)Saved()["RateUsEnabled"]);
+
+        // Rated once, the next start keeps the rate button hidden.
+        prefs = File.ReadAllText(Path.Combine(GameHost.DataPath, "prefs.json"));
+        GameHost.Start(dir => File.WriteAllText(Path.Combine(dir, "prefs.json"), prefs));
+        GameHost.Click("Settings");
+        Assert.DoesNotContain("RateUs", Buttons());
+        Assert.Contains("Share", Buttons());
         Data.PremiumMode = true;
         EngineLoop.Frame();
         Assert.DoesNotContain("NoAds", Buttons());

@@ -6,11 +6,8 @@ namespace Facebook.Unity
 {
     public static class FB
     {
-        public static bool IsInitialized { get; private set; }
-
         public static void Init()
         {
-            IsInitialized = true;
             Debug.Log("FB.Init");
         }
 
@@ -37,20 +34,13 @@ namespace GameAnalyticsSDK
 {
     public enum GAProgressionStatus
     {
-        Undefined = 0,
         Start = 1,
-        Complete = 2,
-        Fail = 3
+        Complete = 2
     }
 
     public enum GAErrorSeverity
     {
-        Undefined = 0,
-        Debug = 1,
-        Info = 2,
-        Warning = 3,
-        Error = 4,
-        Critical = 5
+        Error = 4
     }
 
     public static class GameAnalytics

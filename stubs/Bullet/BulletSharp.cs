@@ -10,21 +10,15 @@ namespace BulletSharp
         None = 0,
         StaticObject = 1,
         KinematicObject = 2,
-        NoContactResponse = 4,
-        CustomMaterialCallback = 8,
-        CharacterObject = 16,
-        DisableVisualizeObject = 32,
         DisableSpuCollisionProcessing = 64
     }
 
     public class CollisionObject
     {
         public object UserObject { get; set; }
-        public bool IsActive { get; private set; } = true;
 
         public void Activate(bool forceActivation = false)
         {
-            IsActive = true;
         }
 
         public void UpdateDeactivation(float timeStep)
@@ -57,18 +51,6 @@ namespace BulletSharp
 
         public PersistentManifold()
         {
-        }
-
-        public PersistentManifold(CollisionObject body0, CollisionObject body1, params ManifoldPoint[] contacts)
-        {
-            Body0 = body0;
-            Body1 = body1;
-            Contacts.AddRange(contacts);
-        }
-
-        public int NumContacts
-        {
-            get { return Contacts.Count; }
         }
 
         public ManifoldPoint GetContactPoint(int index)

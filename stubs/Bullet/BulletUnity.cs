@@ -12,11 +12,6 @@ namespace BulletUnity
         {
             return new UnityEngine.Vector3(v.X, v.Y, v.Z);
         }
-
-        public static BulletSharp.Math.BVector3 ToBullet(this UnityEngine.Vector3 v)
-        {
-            return new BulletSharp.Math.BVector3(v.x, v.y, v.z);
-        }
     }
 
     public class BRigidBody : MonoBehaviour
@@ -41,7 +36,6 @@ namespace BulletUnity
         public CollisionFlags collisionFlags { get { return _collisionFlags; } set { _collisionFlags = value; } }
         public UnityEngine.Vector3 linearFactor { get { return _linearFactor; } set { _linearFactor = value; } }
         public UnityEngine.Vector3 angularFactor { get { return _angularFactor; } set { _angularFactor = value; } }
-        public float mass { get { return _mass; } set { _mass = value; } }
         public float friction { get { return _friction; } set { _friction = value; } }
         public float rollingFriction { get { return _rollingFriction; } set { _rollingFriction = value; } }
         public float restitution { get { return _restitution; } set { _restitution = value; } }
@@ -172,6 +166,5 @@ namespace BulletUnity
 
     public class BBoxShape : MonoBehaviour
     {
-        public UnityEngine.Vector3 extents = new UnityEngine.Vector3(0.5f, 0.5f, 0.5f);
     }
 }

@@ -13,8 +13,7 @@ namespace DG.Tweening
     public enum LoopType
     {
         Restart,
-        Yoyo,
-        Incremental
+        Yoyo
     }
 
     public enum Ease
@@ -164,8 +163,6 @@ namespace DG.Tweening
         {
             end = newEndValue is T v ? v : (T)Convert.ChangeType(newEndValue, typeof(T));
         }
-
-        internal void SnapStart() { start = getter(); started = true; }
     }
 
     // Punch and shake: a path of waypoint offsets around the start value, ending back at it.

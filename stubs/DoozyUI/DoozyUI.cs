@@ -96,18 +96,5 @@ namespace DoozyUI
             go.SetActive(true);
             Object.Destroy(go, lifetime);
         }
-
-        public static List<UIElement> VisibleElements()
-        {
-            var list = new List<UIElement>();
-            foreach (var e in Resources.FindObjectsOfTypeAll<UIElement>())
-            {
-                if (e != null && e.isVisible)
-                {
-                    list.Add(e);
-                }
-            }
-            return list;
-        }
     }
 }

@@ -8,8 +8,6 @@ public class LocalNotification
 {
     public class Action
     {
-        public string Identifier;
-        public string Title;
     }
 
     public class Entry

@@ -104,16 +104,6 @@ namespace PathologicalGames
             return Spawn(prefab.transform, parent);
         }
 
-        public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot)
-        {
-            return SpawnInstance(prefab, null, true, pos, rot);
-        }
-
-        public Transform Spawn(GameObject prefab, Vector3 pos, Quaternion rot)
-        {
-            return Spawn(prefab.transform, pos, rot);
-        }
-
         public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot, Transform parent)
         {
             return SpawnInstance(prefab, parent, true, pos, rot);
@@ -160,18 +150,6 @@ namespace PathologicalGames
                 }
                 pool.spawned.Clear();
             }
-        }
-
-        public bool IsSpawned(Transform instance)
-        {
-            foreach (var pool in pools.Values)
-            {
-                if (pool.spawned.Contains(instance))
-                {
-                    return true;
-                }
-            }
-            return false;
         }
     }
 }

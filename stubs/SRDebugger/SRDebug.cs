@@ -5,11 +5,8 @@ public delegate void SROptionsPropertyChanged(object sender, string propertyName
 
 public static class SRDebug
 {
-    public static bool IsInitialized { get; private set; }
-
     public static void Init()
     {
-        IsInitialized = true;
         Debug.Log("SRDebug.Init");
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UniRx (neuecc): Unit, FrameCountType, Subscribe overloads, AddTo, ReactiveProperty, MessageBroker.
+// Stand-in for UniRx (neuecc): Unit, FrameCountType, Subscribe overloads, AddTo, ReactiveProperty, MessageBroker (the type only).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,9 +16,7 @@ namespace UniRx
 
     public enum FrameCountType
     {
-        Update,
-        FixedUpdate,
-        EndOfFrame
+        Update
     }
 
     internal sealed class AnonymousObserver<T> : IObserver<T>
@@ -126,16 +124,6 @@ namespace UniRx
         {
             return source.Subscribe(new AnonymousObserver<T>(onNext, onError, null));
         }
-
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action onCompleted)
-        {
-            return source.Subscribe(new AnonymousObserver<T>(onNext, null, onCompleted));
-        }
-
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError, Action onCompleted)
-        {
-            return source.Subscribe(new AnonymousObserver<T>(onNext, onError, onCompleted));
-        }
     }
 
     public static class DisposableExtensions
@@ -205,7 +193,6 @@ namespace UniRx
         T value;
 
         public ReactiveProperty() { }
-        public ReactiveProperty(T initialValue) { value = initialValue; }
 
         public T Value
         {
@@ -216,12 +203,6 @@ namespace UniRx
                 this.value = value;
                 observers.OnNext(value);
             }
-        }
-
-        public void SetValueAndForceNotify(T value)
-        {
-            this.value = value;
-            observers.OnNext(value);
         }
 
         public IDisposable Subscribe(IObserver<T> observer)
@@ -244,22 +225,5 @@ namespace UniRx
 
     public class MessageBroker
     {
-        readonly Dictionary<Type, object> subjects = new Dictionary<Type, object>();
-
-        public void Publish<T>(T message)
-        {
-            object list;
-            if (subjects.TryGetValue(typeof(T), out list)) ((ObserverList<T>)list).OnNext(message);
-        }
-
-        public IObservable<T> Receive<T>()
-        {
-            return new AnonymousObservable<T>(o =>
-            {
-                object list;
-                if (!subjects.TryGetValue(typeof(T), out list)) subjects[typeof(T)] = list = new ObserverList<T>();
-                return ((ObserverList<T>)list).Add(o);
-            });
-        }
     }
 }

@@ -6,8 +6,7 @@ namespace VoxelBusters.NativePlugins
 {
     public enum eShareResult
     {
-        CLOSED,
-        COMPLETED
+        CLOSED
     }
 
     public class ShareSheet
@@ -33,11 +32,8 @@ namespace VoxelBusters.NativePlugins
 
     public class UI
     {
-        public int PopoverPointsSet;
-
         public void SetPopoverPointAtLastTouchPosition()
         {
-            PopoverPointsSet++;
             Debug.Log("NPBinding.UI.SetPopoverPointAtLastTouchPosition");
         }
     }
@@ -45,12 +41,10 @@ namespace VoxelBusters.NativePlugins
     public class Sharing
     {
         public int SheetsShown;
-        public ShareSheet LastSheet;
 
         public void ShowView(ShareSheet sheet, Action<eShareResult> onCompletion)
         {
             SheetsShown++;
-            LastSheet = sheet;
             Debug.Log("NPBinding.Sharing.ShowView: " + sheet.Text);
             if (onCompletion != null)
             {

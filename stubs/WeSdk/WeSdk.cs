@@ -7,18 +7,13 @@ namespace WeSdk.Api
 {
     public static class WeSDK
     {
-        public static string AppId { get; private set; }
-        public static bool GdprConsent { get; private set; }
-
         public static void Init(string appId)
         {
-            AppId = appId;
             Debug.Log("WeSDK.Init " + appId);
         }
 
         public static void SetGdprConsent(bool consent)
         {
-            GdprConsent = consent;
             Debug.Log("WeSDK.SetGdprConsent " + consent);
         }
     }
@@ -41,8 +36,6 @@ namespace WeSdk.Api
 
     public class RewardedEventArgs : EventArgs
     {
-        public string Type = "Rewarded";
-        public double Amount = 1;
     }
 
     public abstract class AdBase
@@ -100,12 +93,6 @@ namespace WeSdk.Api
         {
             ready = false;
             OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { AdError = new AdError { Code = 3, Message = message } });
-        }
-
-        // Host-only: the user taps the ad.
-        public void Click()
-        {
-            OnAdClicked?.Invoke(this, EventArgs.Empty);
         }
     }
 

@@ -68,6 +68,7 @@ public class GameUI : MonoBehaviour {
         gameData = GameData.Instance;
         
         mapButtonBadge.SetActive(false);
+        rateUsBtn.SetActive(gameData.RateUsEnabled);
 
         PlayerProxy.Instance.CurrentPlayer
             .Subscribe(p => {

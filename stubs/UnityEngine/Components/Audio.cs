@@ -6,7 +6,6 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
 
@@ -15,7 +14,6 @@ namespace UnityEngine
             AudioClip clip = new AudioClip();
             clip.name = name;
             clip.samples = lengthSamples;
-            clip.channels = channels;
             clip.frequency = frequency;
             return clip;
         }
@@ -27,17 +25,12 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake = true;
-        public Audio.AudioMixerGroup outputAudioMixerGroup;
 
-        // Host-visible: how many times Play/PlayDelayed/PlayOneShot ran, and the last clip given to PlayOneShot.
+        // Host-visible: how many times Play/PlayDelayed ran.
         public int playCount;
-        public AudioClip lastOneShot;
 
         private bool m_Playing;
         private float m_StartTime;
-        private float m_OneShotEnd = float.NegativeInfinity;
 
         private static float Now => Time.unscaledTime;
 
@@ -45,22 +38,9 @@ namespace UnityEngine
         {
             get
             {
-                if (Now < m_OneShotEnd) return true;
                 if (!m_Playing || clip == null) return false;
                 return loop || Now < m_StartTime + clip.length;
             }
-        }
-
-        public float time
-        {
-            get
-            {
-                if (!m_Playing || clip == null) return 0f;
-                float t = Mathf.Max(0f, Now - m_StartTime);
-                if (loop && clip.length > 0f) return t % clip.length;
-                return Mathf.Min(t, clip.length);
-            }
-            set { m_StartTime = Now - value; }
         }
 
         public void Play()
@@ -77,28 +57,15 @@ namespace UnityEngine
             m_StartTime = Now + delay;
         }
 
-        public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
-
-        public void PlayOneShot(AudioClip oneShot, float volumeScale)
-        {
-            playCount++;
-            lastOneShot = oneShot;
-            if (oneShot != null) m_OneShotEnd = Mathf.Max(m_OneShotEnd, Now + oneShot.length);
-        }
-
         public void Stop()
         {
             m_Playing = false;
-            m_OneShotEnd = float.NegativeInfinity;
         }
-
-        public void Pause() { m_Playing = false; }
     }
 
     public sealed class AudioListener : Behaviour
     {
         public static float volume = 1f;
-        public static bool pause;
     }
 }
 
@@ -106,21 +73,5 @@ namespace UnityEngine.Audio
 {
     public class AudioMixer : Object
     {
-        private readonly Dictionary<string, float> m_Params = new Dictionary<string, float>();
-
-        public bool SetFloat(string name, float value)
-        {
-            m_Params[name] = value;
-            return true;
-        }
-
-        public bool GetFloat(string name, out float value) { return m_Params.TryGetValue(name, out value); }
-
-        public bool ClearFloat(string name) { return m_Params.Remove(name); }
-    }
-
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer;
     }
 }

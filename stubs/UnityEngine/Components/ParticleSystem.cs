@@ -11,15 +11,6 @@ namespace UnityEngine
         TwoConstants = 3
     }
 
-    public enum ParticleSystemGradientMode
-    {
-        Color = 0,
-        Gradient = 1,
-        TwoColors = 2,
-        TwoGradients = 3,
-        RandomColor = 4
-    }
-
     public class ParticleSystem : Component
     {
         public struct Particle
@@ -27,9 +18,6 @@ namespace UnityEngine
             public Vector3 position;
             public Vector3 velocity;
             public float remainingLifetime;
-            public float startLifetime;
-            public float startSize;
-            public Color32 startColor;
         }
 
         [System.Serializable]
@@ -48,21 +36,6 @@ namespace UnityEngine
                 constantMax = constant;
                 curve = null;
                 curveMultiplier = 1f;
-            }
-
-            public MinMaxCurve(float min, float max)
-            {
-                mode = ParticleSystemCurveMode.TwoConstants;
-                constantMin = min;
-                constantMax = max;
-                curve = null;
-                curveMultiplier = 1f;
-            }
-
-            public float constant
-            {
-                get { return constantMax; }
-                set { constantMax = value; }
             }
 
             public float Evaluate(float time)
@@ -85,30 +58,10 @@ namespace UnityEngine
         [System.Serializable]
         public struct MinMaxGradient
         {
-            public ParticleSystemGradientMode mode;
-            public Color color;
-            public Gradient gradient;
-
-            public MinMaxGradient(Color color)
-            {
-                mode = ParticleSystemGradientMode.Color;
-                this.color = color;
-                gradient = null;
-            }
-
             public MinMaxGradient(Gradient gradient)
             {
-                mode = ParticleSystemGradientMode.Gradient;
-                color = Color.white;
-                this.gradient = gradient;
             }
 
-            public Color Evaluate(float time)
-            {
-                return mode == ParticleSystemGradientMode.Gradient && gradient != null ? gradient.Evaluate(time) : color;
-            }
-
-            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
             public static implicit operator MinMaxGradient(Gradient gradient) { return new MinMaxGradient(gradient); }
         }
 
@@ -116,20 +69,14 @@ namespace UnityEngine
         public struct Burst
         {
             public float time;
-            public short minCount;
             public short maxCount;
-            public int cycleCount;
-            public float repetitionInterval;
 
             public Burst(float time, short count) : this(time, count, count) { }
 
             public Burst(float time, short minCount, short maxCount)
             {
                 this.time = time;
-                this.minCount = minCount;
                 this.maxCount = maxCount;
-                cycleCount = 1;
-                repetitionInterval = 0.01f;
             }
         }
 
@@ -137,23 +84,13 @@ namespace UnityEngine
         {
             private readonly ParticleSystem m_System;
             internal MainModule(ParticleSystem system) { m_System = system; }
-
-            public float duration { get { return m_System.m_Duration; } set { m_System.m_Duration = value; } }
-            public bool loop { get { return m_System.m_Loop; } set { m_System.m_Loop = value; } }
-            public bool playOnAwake { get { return m_System.m_PlayOnAwake; } set { m_System.m_PlayOnAwake = value; } }
             public MinMaxCurve startSpeed { get { return m_System.m_StartSpeed; } set { m_System.m_StartSpeed = value; } }
-            public MinMaxCurve startLifetime { get { return m_System.m_StartLifetime; } set { m_System.m_StartLifetime = value; } }
-            public MinMaxCurve startSize { get { return m_System.m_StartSize; } set { m_System.m_StartSize = value; } }
-            public MinMaxGradient startColor { get { return m_System.m_StartColor; } set { m_System.m_StartColor = value; } }
-            public float simulationSpeed { get { return m_System.m_SimulationSpeed; } set { m_System.m_SimulationSpeed = value; } }
         }
 
         public struct ColorOverLifetimeModule
         {
             private readonly ParticleSystem m_System;
             internal ColorOverLifetimeModule(ParticleSystem system) { m_System = system; }
-
-            public bool enabled { get { return m_System.m_ColorOverLifetimeEnabled; } set { m_System.m_ColorOverLifetimeEnabled = value; } }
             public MinMaxGradient color { get { return m_System.m_ColorOverLifetime; } set { m_System.m_ColorOverLifetime = value; } }
         }
 
@@ -162,25 +99,13 @@ namespace UnityEngine
             private readonly ParticleSystem m_System;
             internal EmissionModule(ParticleSystem system) { m_System = system; }
 
-            public bool enabled { get { return m_System.m_EmissionEnabled; } set { m_System.m_EmissionEnabled = value; } }
-            public MinMaxCurve rateOverTime { get { return m_System.m_RateOverTime; } set { m_System.m_RateOverTime = value; } }
-            public int burstCount => m_System.m_Bursts.Count;
-
             public Burst GetBurst(int index) { return m_System.m_Bursts[index]; }
-            public void SetBurst(int index, Burst burst) { m_System.m_Bursts[index] = burst; }
             public void SetBursts(Burst[] bursts) { SetBursts(bursts, bursts.Length); }
 
             public void SetBursts(Burst[] bursts, int size)
             {
                 m_System.m_Bursts.Clear();
                 for (int i = 0; i < size; i++) m_System.m_Bursts.Add(bursts[i]);
-            }
-
-            public int GetBursts(Burst[] bursts)
-            {
-                int n = System.Math.Min(bursts.Length, m_System.m_Bursts.Count);
-                for (int i = 0; i < n; i++) bursts[i] = m_System.m_Bursts[i];
-                return n;
             }
         }
 
@@ -192,16 +117,10 @@ namespace UnityEngine
 
         [SerializeField] private float m_Duration = 5f;
         [SerializeField] private bool m_Loop = true;
-        [SerializeField] private bool m_PlayOnAwake = true;
         [SerializeField] private MinMaxCurve m_StartSpeed = 5f;
         [SerializeField] private MinMaxCurve m_StartLifetime = 1f;
-        [SerializeField] private MinMaxCurve m_StartSize = 1f;
-        [SerializeField] private MinMaxGradient m_StartColor = Color.white;
-        [SerializeField] private float m_SimulationSpeed = 1f;
-        [SerializeField] private bool m_ColorOverLifetimeEnabled;
         [SerializeField] private MinMaxGradient m_ColorOverLifetime = new Gradient();
         [SerializeField] private bool m_EmissionEnabled = true;
-        [SerializeField] private MinMaxCurve m_RateOverTime = 10f;
         [SerializeField] private List<Burst> m_Bursts = new List<Burst>();
 
         private List<Live> m_Particles = new List<Live>();
@@ -220,9 +139,6 @@ namespace UnityEngine
         private static float Now => Time.time;
 
         public bool isPlaying => m_Playing && !m_Paused && (m_Loop || Now - m_PlayStart < m_Duration);
-        public bool isPaused => m_Paused;
-        public bool isStopped => !isPlaying && !m_Paused && particleCount == 0;
-        public bool isEmitting => isPlaying;
 
         public float time
         {
@@ -264,8 +180,6 @@ namespace UnityEngine
             return list;
         }
 
-        public void Play() { Play(true); }
-
         public void Play(bool withChildren)
         {
             foreach (ParticleSystem ps in Targets(withChildren)) ps.PlaySelf();
@@ -306,41 +220,18 @@ namespace UnityEngine
             }
         }
 
-        public void Pause() { Pause(true); }
-
-        public void Pause(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Targets(withChildren))
-            {
-                if (!ps.isPlaying) continue;
-                ps.m_PausedTime = ps.time;
-                ps.m_Paused = true;
-            }
-        }
-
-        public void Clear() { Clear(true); }
-
-        public void Clear(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Targets(withChildren)) ps.m_Particles.Clear();
-        }
-
         public void Emit(int count)
         {
             Prune();
             float lifetime = m_StartLifetime.Evaluate(0f);
             Vector3 velocity = transform.forward * m_StartSpeed.Evaluate(0f);
-            Color32 color = m_StartColor.Evaluate(0f);
             for (int i = 0; i < count; i++)
             {
                 Particle p = new Particle
                 {
                     position = transform.position,
                     velocity = velocity,
-                    remainingLifetime = lifetime,
-                    startLifetime = lifetime,
-                    startSize = m_StartSize.Evaluate(0f),
-                    startColor = color
+                    remainingLifetime = lifetime
                 };
                 m_Particles.Add(new Live { particle = p, setTime = Now });
             }
@@ -367,8 +258,6 @@ namespace UnityEngine
             for (int i = 0; i < n; i++) particles[i] = Current(m_Particles[i]);
             return n;
         }
-
-        public void SetParticles(Particle[] particles) { SetParticles(particles, particles.Length); }
 
         public void SetParticles(Particle[] particles, int size)
         {

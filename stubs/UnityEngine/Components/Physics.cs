@@ -8,7 +8,6 @@ namespace UnityEngine
         public bool enabled = true;
         public bool receiveShadows = true;
         public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
 
     public class MeshRenderer : Renderer
@@ -17,13 +16,6 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer
     {
-        public float time = 5f;
-        public bool emitting = true;
-
-        // Host-visible: how many times Clear() ran.
-        public int clearCount;
-
-        public void Clear() { clearCount++; }
     }
 
     public class Rigidbody : Component
@@ -33,25 +25,7 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public bool isKinematic;
-        public bool useGravity = true;
         public float mass = 1f;
-        public float drag;
-        public float angularDrag = 0.05f;
-
-        public Vector3 position
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
-
-        public Quaternion rotation
-        {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
-        }
-
-        public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
 
         private Vector3 VelocityChange(Vector3 force, ForceMode mode)
         {
@@ -62,30 +36,6 @@ namespace UnityEngine
                 case ForceMode.Acceleration: return force * FixedDeltaTime;
                 default: return force * FixedDeltaTime / mass;
             }
-        }
-
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            if (isKinematic) return;
-            velocity += VelocityChange(force, mode);
-        }
-
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-        {
-            if (isKinematic) return;
-            angularVelocity += VelocityChange(torque, mode);
-        }
-
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
-        {
-            AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force);
-        }
-
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier)
-        {
-            AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force);
         }
 
         // The force points from the explosion (moved down by upwardsModifier) to the body and falls off linearly to 0 at the radius.
@@ -104,9 +54,6 @@ namespace UnityEngine
             dir = dir.sqrMagnitude > 1e-12f ? dir.normalized : Vector3.up;
             velocity += VelocityChange(dir * (explosionForce * scale), mode);
         }
-
-        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { }
     }
 
     public class Collider : Component
@@ -115,8 +62,6 @@ namespace UnityEngine
         public bool isTrigger;
 
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
-
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
     }
 
     public class BoxCollider : Collider
@@ -138,17 +83,13 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; internal set; }
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public enum QueryTriggerInteraction
     {
         UseGlobal = 0,
-        Ignore = 1,
         Collide = 2
     }
 
@@ -156,39 +97,12 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         public static bool queriesHitTriggers = true;
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-
-        public static bool Raycast(Vector3 origin, Vector3 direction)
-        {
-            return Raycast(origin, direction, out RaycastHit hit, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
-        {
-            return Raycast(origin, direction, out RaycastHit hit, maxDistance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
-        {
-            return Raycast(origin, direction, out RaycastHit hit, maxDistance, layerMask);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-        {
-            return Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-        }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
             return Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
         }
 
         // Nearest hit among enabled BoxColliders of active objects; as in Unity, a ray starting inside a box does not hit it.
@@ -207,23 +121,21 @@ namespace UnityEngine
                 if (box == null || !box.enabled || !box.gameObject.activeInHierarchy) continue;
                 if ((layerMask & (1 << box.gameObject.layer)) == 0) continue;
                 if (box.isTrigger && !hitTriggers) continue;
-                if (!IntersectFromOutside(box.bounds, origin, dir, out float distance, out Vector3 normal)) continue;
+                if (!IntersectFromOutside(box.bounds, origin, dir, out float distance)) continue;
                 if (distance > best) continue;
                 best = distance;
                 found = true;
-                hitInfo = new RaycastHit { point = origin + dir * distance, normal = normal, distance = distance, collider = box };
+                hitInfo = new RaycastHit { point = origin + dir * distance, collider = box };
             }
             return found;
         }
 
-        private static bool IntersectFromOutside(Bounds b, Vector3 o, Vector3 dir, out float distance, out Vector3 normal)
+        private static bool IntersectFromOutside(Bounds b, Vector3 o, Vector3 dir, out float distance)
         {
             distance = 0f;
-            normal = Vector3.zero;
             Vector3 lo = b.min, hi = b.max;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
             int axis = -1;
-            float axisSign = 0f;
             for (int i = 0; i < 3; i++)
             {
                 if (Math.Abs(dir[i]) < 1e-12f)
@@ -232,27 +144,21 @@ namespace UnityEngine
                     continue;
                 }
                 float t1 = (lo[i] - o[i]) / dir[i], t2 = (hi[i] - o[i]) / dir[i];
-                float sign = -1f;
                 if (t1 > t2)
                 {
                     float t = t1;
                     t1 = t2;
                     t2 = t;
-                    sign = 1f;
                 }
                 if (t1 > tmin)
                 {
                     tmin = t1;
                     axis = i;
-                    axisSign = sign;
                 }
                 tmax = Math.Min(tmax, t2);
             }
             if (axis < 0 || tmin < 0f || tmin > tmax) return false;
             distance = tmin;
-            Vector3 n = Vector3.zero;
-            n[axis] = axisSign;
-            normal = n;
             return true;
         }
     }

@@ -11,16 +11,6 @@ namespace UnityEngine
             get { return false; }
         }
 
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
-        public static bool isMobilePlatform
-        {
-            get { return true; }
-        }
-
         public static RuntimePlatform platform
         {
             get { return RuntimePlatform.Android; }
@@ -29,16 +19,6 @@ namespace UnityEngine
         public static string identifier
         {
             get { return "com.crashycops.game"; }
-        }
-
-        public static string productName
-        {
-            get { return "Crashy Cops"; }
-        }
-
-        public static string version
-        {
-            get { return "1.0"; }
         }
 
         public static int targetFrameRate { get; set; } = -1;
@@ -55,21 +35,6 @@ namespace UnityEngine
                 Directory.CreateDirectory(path);
                 return path;
             }
-        }
-
-        public static string dataPath
-        {
-            get { return AppContext.BaseDirectory; }
-        }
-
-        public static void Quit()
-        {
-            EngineLoop.Quit();
-        }
-
-        public static void OpenURL(string url)
-        {
-            Debug.Log("Application.OpenURL " + url);
         }
     }
 }

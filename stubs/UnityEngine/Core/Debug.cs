@@ -32,11 +32,6 @@ namespace UnityEngine
             Write("Log", message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write("Log", message);
-        }
-
         public static void LogFormat(string format, params object[] args)
         {
             Write("Log", string.Format(format, args));
@@ -47,29 +42,9 @@ namespace UnityEngine
             Write("Warning", message);
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            Write("Warning", message);
-        }
-
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            Write("Warning", string.Format(format, args));
-        }
-
         public static void LogError(object message)
         {
             Write("Error", message);
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            Write("Error", message);
-        }
-
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            Write("Error", string.Format(format, args));
         }
 
         public static void LogException(Exception exception)
@@ -77,48 +52,7 @@ namespace UnityEngine
             Write("Exception", exception);
         }
 
-        public static void LogException(Exception exception, Object context)
-        {
-            Write("Exception", exception);
-        }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-            {
-                Write("Error", "Assertion failed");
-            }
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-            {
-                Write("Error", message);
-            }
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
-        }
-
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f)
         {
         }
     }

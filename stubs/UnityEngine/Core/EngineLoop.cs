@@ -26,8 +26,6 @@ namespace UnityEngine
         static bool firstFrameDone;
         internal static string pendingScene;
 
-        public static bool QuitRequested { get; internal set; }
-
         public static void Frame(float dt = 1f / 60f)
         {
             inFrame = true;
@@ -99,7 +97,6 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            QuitRequested = true;
             Broadcast("OnApplicationQuit", null);
         }
 
@@ -130,7 +127,6 @@ namespace UnityEngine
             pendingScene = null;
             Coroutines.Clear();
             firstFrameDone = false;
-            QuitRequested = false;
             Time.ResetClock();
             Input.ResetAll();
             PlayerPrefs.ResetCache();

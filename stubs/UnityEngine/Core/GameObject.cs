@@ -23,17 +23,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, components != null && Array.IndexOf(components, typeof(RectTransform)) >= 0)
-        {
-            foreach (Type t in components)
-            {
-                if (t != typeof(RectTransform) && t != typeof(Transform))
-                {
-                    AddComponent(t);
-                }
-            }
-        }
-
         internal GameObject(string name, bool rect)
         {
             this.name = name;
@@ -46,11 +35,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return transformRef; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public bool activeSelf
@@ -88,8 +72,6 @@ namespace UnityEngine
             get { return Live; }
         }
 
-        public bool isStatic { get; set; }
-
         public void SetActive(bool value)
         {
             if (activeSelfFlag == value)
@@ -98,11 +80,6 @@ namespace UnityEngine
             }
             activeSelfFlag = value;
             EngineLoop.RefreshActivation(this);
-        }
-
-        public bool CompareTag(string t)
-        {
-            return tag == t;
         }
 
         public T AddComponent<T>() where T : Component
@@ -213,53 +190,10 @@ namespace UnityEngine
             return (T)(object)GetComponent(typeof(T));
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                if (!c.destroyed && c.GetType().Name == type)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            List<T> list = new List<T>();
-            Collect(this, typeof(T), false, true, list);
-            return list.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            Collect(this, type, false, true, list);
-            return list.ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
             return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            Component[] all = GetComponentsInChildren(type, false);
-            return all.Length > 0 ? all[0] : null;
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -271,19 +205,6 @@ namespace UnityEngine
         {
             List<T> list = new List<T>();
             Collect(this, typeof(T), true, includeInactive, list);
-            return list.ToArray();
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-        {
-            result.Clear();
-            Collect(this, typeof(T), true, includeInactive, result);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> list = new List<Component>();
-            Collect(this, type, true, includeInactive, list);
             return list.ToArray();
         }
 
@@ -301,16 +222,6 @@ namespace UnityEngine
                 }
             }
             return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = transformRef; t != null; t = t.parentRef)
-            {
-                Collect(t.gameObjectRef, typeof(T), false, includeInactive, list);
-            }
-            return list.ToArray();
         }
 
         static void Collect<T>(GameObject go, Type type, bool deep, bool includeInactive, List<T> list)
@@ -335,38 +246,10 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (Component c in components.ToArray())
-            {
-                if (c is MonoBehaviour mb)
-                {
-                    EngineLoop.CallMessage(mb, methodName, value);
-                }
-            }
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in EngineLoop.AllGameObjects())
-            {
-                if (go.Live && go.name == name)
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
             GameObject[] all = FindGameObjectsWithTag(tag);
             return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)

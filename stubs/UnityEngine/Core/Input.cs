@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: presses set by the host for one frame, held keys, touch count, mouse position.
+// Stand-in for UnityEngine.Input: presses set by the host for one frame, held keys; no touches.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,7 +11,6 @@ namespace UnityEngine
         static int touches;
 
         public static bool multiTouchEnabled { get; set; } = true;
-        public static Vector3 mousePosition { get; private set; }
 
         public static int touchCount
         {
@@ -23,24 +22,9 @@ namespace UnityEngine
             get { return keysDown.Count > 0 || mouseDown.Count > 0; }
         }
 
-        public static bool anyKey
-        {
-            get { return keysDown.Count > 0 || keysHeld.Count > 0 || mouseDown.Count > 0; }
-        }
-
         public static bool GetMouseButtonDown(int button)
         {
             return mouseDown.Contains(button);
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return mouseDown.Contains(button);
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return false;
         }
 
         public static bool GetKeyDown(KeyCode key)
@@ -53,19 +37,9 @@ namespace UnityEngine
             return keysHeld.Contains(key) || keysDown.Contains(key);
         }
 
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return false;
-        }
-
         public static void PressMouseButton(int button)
         {
             mouseDown.Add(button);
-        }
-
-        public static void PressKey(KeyCode key)
-        {
-            keysDown.Add(key);
         }
 
         public static void HoldKey(KeyCode key, bool held)
@@ -80,16 +54,6 @@ namespace UnityEngine
             }
         }
 
-        public static void SetTouchCount(int n)
-        {
-            touches = n;
-        }
-
-        public static void SetMousePosition(Vector3 position)
-        {
-            mousePosition = position;
-        }
-
         internal static void EndFrame()
         {
             mouseDown.Clear();
@@ -102,7 +66,6 @@ namespace UnityEngine
             EndFrame();
             keysHeld.Clear();
             multiTouchEnabled = true;
-            mousePosition = Vector3.zero;
         }
     }
 }

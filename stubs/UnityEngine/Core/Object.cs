@@ -17,11 +17,6 @@ namespace UnityEngine
             set { objName = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return instanceId;
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";
@@ -68,11 +63,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return Alive(o);
-        }
-
         public static void Destroy(Object obj)
         {
             Destroy(obj, 0f);
@@ -86,19 +76,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (Alive(obj))
-            {
-                EngineLoop.DestroyNow(obj);
-            }
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            DestroyImmediate(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject;
@@ -110,31 +87,6 @@ namespace UnityEngine
             {
                 go.transform.root.gameObject.keepOnLoad = true;
             }
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Serialization.Instantiate(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Serialization.Instantiate(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Serialization.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Serialization.Instantiate(original, null, false, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Serialization.Instantiate(original, parent, false, position, rotation);
         }
 
         public static T Instantiate<T>(T original) where T : Object
@@ -157,11 +109,6 @@ namespace UnityEngine
             return (T)Serialization.Instantiate(original, null, false, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Serialization.Instantiate(original, parent, false, position, rotation);
-        }
-
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             List<T> result = new List<T>();
@@ -170,23 +117,6 @@ namespace UnityEngine
                 result.Add((T)o);
             }
             return result.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return EngineLoop.SceneObjects(type, false).ToArray();
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            List<Object> all = EngineLoop.SceneObjects(typeof(T), false);
-            return all.Count > 0 ? (T)all[0] : null;
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            List<Object> all = EngineLoop.SceneObjects(type, false);
-            return all.Count > 0 ? all[0] : null;
         }
     }
 }

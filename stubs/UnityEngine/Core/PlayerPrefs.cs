@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.PlayerPrefs: ints, floats and strings kept in prefs.json under persistentDataPath.
+// Stand-in for UnityEngine.PlayerPrefs: ints and strings kept in prefs.json under persistentDataPath.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -10,7 +10,6 @@ namespace UnityEngine
         sealed class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -42,7 +41,6 @@ namespace UnityEngine
                     }
                     store ??= new Store();
                     store.ints ??= new Dictionary<string, int>();
-                    store.floats ??= new Dictionary<string, float>();
                     store.strings ??= new Dictionary<string, string>();
                 }
                 return store;
@@ -60,7 +58,6 @@ namespace UnityEngine
         static void Remove(string key)
         {
             Data.ints.Remove(key);
-            Data.floats.Remove(key);
             Data.strings.Remove(key);
         }
 
@@ -78,16 +75,6 @@ namespace UnityEngine
             {
                 Remove(key);
                 Data.ints[key] = value;
-                Save();
-            }
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            lock (gate)
-            {
-                Remove(key);
-                Data.floats[key] = value;
                 Save();
             }
         }
@@ -110,14 +97,6 @@ namespace UnityEngine
             }
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            lock (gate)
-            {
-                return Data.floats.TryGetValue(key, out float v) ? v : defaultValue;
-            }
-        }
-
         public static string GetString(string key)
         {
             return GetString(key, "");
@@ -128,32 +107,6 @@ namespace UnityEngine
             lock (gate)
             {
                 return Data.strings.TryGetValue(key, out string v) ? v : defaultValue;
-            }
-        }
-
-        public static bool HasKey(string key)
-        {
-            lock (gate)
-            {
-                return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
-            }
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (gate)
-            {
-                Remove(key);
-                Save();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (gate)
-            {
-                store = new Store();
-                Save();
             }
         }
     }

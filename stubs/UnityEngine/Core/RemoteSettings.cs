@@ -69,27 +69,6 @@ namespace UnityEngine
             Updated = null;
         }
 
-        public static void ForceUpdate()
-        {
-            values = null;
-            RaiseUpdated();
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
-        public static string[] GetKeys()
-        {
-            return new List<string>(Values.Keys).ToArray();
-        }
-
-        public static int GetCount()
-        {
-            return Values.Count;
-        }
-
         static bool TryNumber(string key, out double number)
         {
             number = 0;
@@ -108,11 +87,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0)
         {
             return TryNumber(key, out double n) ? (int)n : defaultValue;
-        }
-
-        public static long GetLong(string key, long defaultValue = 0)
-        {
-            return TryNumber(key, out double n) ? (long)n : defaultValue;
         }
 
         public static float GetFloat(string key, float defaultValue = 0f)

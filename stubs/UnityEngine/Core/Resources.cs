@@ -52,11 +52,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes
-        {
-            get { return data; }
-        }
-
         public override string ToString()
         {
             return text;
@@ -70,26 +65,6 @@ namespace UnityEngine
         public bool isDone
         {
             get { return done; }
-        }
-
-        public float progress
-        {
-            get { return done ? 1f : 0f; }
-        }
-
-        public bool allowSceneActivation { get; set; } = true;
-
-        public int priority { get; set; }
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                value(this);
-            }
-            remove
-            {
-            }
         }
     }
 
@@ -116,11 +91,6 @@ namespace UnityEngine
         internal static void ClearRegistry()
         {
             registry.Clear();
-        }
-
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
         }
 
         public static T Load<T>(string path) where T : Object
@@ -163,11 +133,6 @@ namespace UnityEngine
             return LoadAsync(path, typeof(T));
         }
 
-        public static ResourceRequest LoadAsync(string path)
-        {
-            return LoadAsync(path, typeof(Object));
-        }
-
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             return new ResourceRequest { loaded = Load(path, type), done = true };
@@ -178,10 +143,6 @@ namespace UnityEngine
             return new AsyncOperation { done = true };
         }
 
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
-
         public static T[] FindObjectsOfTypeAll<T>() where T : Object
         {
             List<T> result = new List<T>();
@@ -190,11 +151,6 @@ namespace UnityEngine
                 result.Add((T)o);
             }
             return result.ToArray();
-        }
-
-        public static Object[] FindObjectsOfTypeAll(Type type)
-        {
-            return EngineLoop.SceneObjects(type, true).ToArray();
         }
     }
 }

@@ -7,25 +7,16 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public struct Scene
     {
-        public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-
-        public bool IsValid()
-        {
-            return name != null;
-        }
     }
 
     public class SceneManager
     {
         static readonly List<KeyValuePair<string, Action>> builders = new List<KeyValuePair<string, Action>>();
-        static Scene active = new Scene { name = "", buildIndex = -1 };
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
@@ -38,25 +29,7 @@ namespace UnityEngine.SceneManagement
         internal static void ClearBuilders()
         {
             builders.Clear();
-            active = new Scene { name = "", buildIndex = -1 };
             sceneLoaded = null;
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return active;
-        }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            if (sceneBuildIndex >= 0 && sceneBuildIndex < builders.Count)
-            {
-                LoadScene(builders[sceneBuildIndex].Key);
-            }
-            else
-            {
-                Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings");
-            }
         }
 
         public static void LoadScene(string sceneName)
@@ -84,8 +57,6 @@ namespace UnityEngine.SceneManagement
                 return;
             }
             EngineLoop.UnloadScene();
-            active = new Scene { name = sceneName, buildIndex = index };
-            Time.MarkLevelLoad();
             try
             {
                 builders[index].Value();
@@ -94,7 +65,7 @@ namespace UnityEngine.SceneManagement
             {
                 Debug.LogException(e);
             }
-            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
+            sceneLoaded?.Invoke(new Scene(), LoadSceneMode.Single);
         }
     }
 }

@@ -11,8 +11,6 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-
     [Serializable]
     public abstract class UnityEventBase
     {
@@ -34,21 +32,6 @@ namespace UnityEngine.Events
         public void AddPersistentListener(Object target, string methodName, object argument)
         {
             persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, arguments = new[] { argument } });
-        }
-
-        public int GetPersistentEventCount()
-        {
-            return persistentCalls.Count;
-        }
-
-        public Object GetPersistentTarget(int index)
-        {
-            return persistentCalls[index].target;
-        }
-
-        public string GetPersistentMethodName(int index)
-        {
-            return persistentCalls[index].methodName;
         }
 
         public abstract void RemoveAllListeners();
@@ -120,11 +103,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
-        }
-
         public override void RemoveAllListeners()
         {
             listeners.Clear();
@@ -150,11 +128,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            listeners.Remove(call);
-        }
-
         public override void RemoveAllListeners()
         {
             listeners.Clear();
@@ -166,36 +139,6 @@ namespace UnityEngine.Events
             foreach (UnityAction<T0> a in listeners.ToArray())
             {
                 a(arg0);
-            }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        readonly List<UnityAction<T0, T1>> listeners = new List<UnityAction<T0, T1>>();
-
-        public void AddListener(UnityAction<T0, T1> call)
-        {
-            listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1> call)
-        {
-            listeners.Remove(call);
-        }
-
-        public override void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            InvokePersistent(new object[] { arg0, arg1 });
-            foreach (UnityAction<T0, T1> a in listeners.ToArray())
-            {
-                a(arg0, arg1);
             }
         }
     }

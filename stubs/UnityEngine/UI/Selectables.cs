@@ -8,7 +8,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         [SerializeField] private bool m_Interactable = true;
-        public Graphic targetGraphic;
 
         public bool interactable
         {
@@ -16,15 +15,7 @@ namespace UnityEngine.UI
             set { m_Interactable = value; }
         }
 
-        public Image image
-        {
-            get { return targetGraphic as Image; }
-            set { targetGraphic = value; }
-        }
-
         public virtual bool IsInteractable() { return m_Interactable; }
-
-        public virtual void Select() { }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -56,7 +47,6 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private bool m_IsOn;
-        public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         public bool isOn
@@ -69,8 +59,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-
-        public void SetIsOnWithoutNotify(bool value) { m_IsOn = value; }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
@@ -86,11 +74,6 @@ namespace UnityEngine.UI
         }
 
         public RectTransform content;
-        public RectTransform viewport;
-        public bool horizontal = true;
-        public bool vertical = true;
-        public bool inertia = true;
-        public float decelerationRate = 0.135f;
         public Vector2 velocity;
         [SerializeField] private Vector2 m_NormalizedPosition = Vector2.zero;
         [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
@@ -117,13 +100,5 @@ namespace UnityEngine.UI
             get { return m_NormalizedPosition.x; }
             set { normalizedPosition = new Vector2(value, m_NormalizedPosition.y); }
         }
-
-        public float verticalNormalizedPosition
-        {
-            get { return m_NormalizedPosition.y; }
-            set { normalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
-        }
-
-        public void StopMovement() { velocity = Vector2.zero; }
     }
 }
