@@ -26,7 +26,6 @@ namespace UnityEngine
         {
             renderCount++;
             lastRenderTarget = targetTexture;
-            if (targetTexture != null) targetTexture.Create();
         }
     }
 
@@ -58,6 +57,7 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         private static RenderTexture s_Active;
+
         public RenderTexture(int width, int height, int depth)
         {
             this.width = width;
@@ -67,16 +67,7 @@ namespace UnityEngine
         public static RenderTexture active
         {
             get { return s_Active; }
-            set
-            {
-                s_Active = value;
-                if (value != null) value.Create();
-            }
-        }
-
-        public bool Create()
-        {
-            return true;
+            set { s_Active = value; }
         }
 
         public void Release() { }

@@ -8,13 +8,12 @@ namespace UnityEngine
         static readonly HashSet<int> mouseDown = new HashSet<int>();
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
-        static int touches;
 
         public static bool multiTouchEnabled { get; set; } = true;
 
         public static int touchCount
         {
-            get { return touches; }
+            get { return 0; }
         }
 
         public static bool anyKeyDown
@@ -58,7 +57,6 @@ namespace UnityEngine
         {
             mouseDown.Clear();
             keysDown.Clear();
-            touches = 0;
         }
 
         internal static void ResetAll()
