@@ -80,7 +80,15 @@ public class MenuJobsTests
     {
         StartWithSave(d => d.Coins = 600);
         GameHost.Click("Garage");
-        GameHost.Run(1);
+        GameHost.Run(2); // the list fills, then moves to the used car
+        // the list let go between the first two cars, nearer the first: it settles on the first
+        var scroll = GameHost.Find<CarsControllerUI>().GetComponent<ScrollRect>();
+        scroll.velocity = new Vector2(5, 0);
+        scroll.horizontalNormalizedPosition = 0.2f;
+        scroll.velocity = new Vector2(0.5f, 0);
+        scroll.horizontalNormalizedPosition = 0.1f;
+        GameHost.Run(1.5f);
+        Assert.Equal(0f, scroll.horizontalNormalizedPosition, 3);
         GameHost.Click("CarItem(Clone) 2");
         Assert.Contains("Buy (off)", Buttons());
         GameHost.Click("CarItem(Clone) 1");
@@ -176,6 +184,12 @@ public class MenuJobsTests
         Assert.Equal(0, Data.Coins);
         Assert.Equal(2, Data.CarSkinId);
         Assert.True(pages[0].btnSelect.activeSelf);
+
+        // the shop closed, coins that come later no longer reach its pages' buttons
+        UnityEngine.Object.Destroy(shop);
+        EngineLoop.Frame();
+        Data.AddCoins(1500);
+        EngineLoop.Frame();
         Assert.Equal(0, UnityEngine.Debug.ErrorCount);
     }
 
@@ -333,14 +347,10 @@ public class MenuJobsTests
         Assert.Equal(500, Data.Coins);
 
         var ad = (RewardedVideoAd)typeof(AdManager).GetField("rewardedVideoAd", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(AdManager.Instance);
-        ad.FailToLoad("no fill");
+        ad.FailToLoad("no fill"); // a failed load asks for another ad: the button stays and pays
         GameHost.Run(1.1f);
-        Assert.DoesNotContain("WatchAd", Buttons());
-        GameHost.Find<AdButtonControl>().ViewAndReward();
-        Assert.Equal(500, Data.Coins);
-        ad.LoadAd();
-        GameHost.Run(1.1f);
-        Assert.Contains("WatchAd", Buttons());
+        GameHost.Click("WatchAd");
+        Assert.Equal(750, Data.Coins);
     }
 
     [Fact]

@@ -26,6 +26,11 @@ public class RaceTests
     public void FirstRaceShiftsJumpsPaysAndTheNextRaceShowsTheRecordLineThenBlowsWithoutATap()
     {
         GameHost.Start();
+        // a second input manager goes, and who subscribes after it still hears the taps
+        new GameObject("InputManager").AddComponent<InputManager>();
+        EngineLoop.Frame();
+        int taps = 0;
+        InputManager.Instance.OnTap += () => taps++;
         GameHost.Click("Play");
         Assert.Contains("[Tutorial]", GameHost.Screen);
         GameHost.Click("OK");
@@ -34,6 +39,7 @@ public class RaceTests
         // a good tap (before the perfect part of the window): nitro, then the second gear
         RunUntil(() => GameHost.GearTimer(Box) >= 2.3f);
         GameHost.Tap();
+        Assert.Equal(1, taps);
         Assert.Equal(GearBox.State.NitroBoost, Box.CurrentState);
         Assert.DoesNotContain("PERFECT", GameHost.Screen);
         RunUntil(() => Box.CurrentState == GearBox.State.Running);
@@ -101,6 +107,16 @@ public class RaceTests
         RunUntil(() => GameHost.Car.CurrentState == PlayerCar.State.Crash, 3);
         RunUntil(PopupShown, 15);
         Assert.Contains("TitleLate: ENGINE BLOWN!", GameHost.Screen);
+
+        // the first ground contact falling faster than 30: the fall is held at 30, not turned upward
+        var ground = new GameObject("BCollider").AddComponent<BulletUnity.BRigidBody>();
+        var manifold = new BulletSharp.PersistentManifold { Body0 = GameHost.Car.Body.RigidBody, Body1 = ground.RigidBody };
+        manifold.Contacts.Add(new BulletSharp.ManifoldPoint());
+        var contact = new BulletUnity.BCollisionCallbacksDefault.PersistentManifoldList();
+        contact.manifolds.Add(manifold);
+        GameHost.Car.Body.velocity = new Vector3(0, -40, 20);
+        GameHost.Car.GetComponent<PlayerCollisions>().BOnCollisionEnter(ground.RigidBody, contact);
+        Assert.Equal(-30f, GameHost.Car.Body.velocity.y);
         Assert.Equal(0, Debug.ErrorCount);
     }
 

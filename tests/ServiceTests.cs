@@ -234,6 +234,21 @@ public class ServiceTests
         Program.Do("sroptions LoadWorld001");
         Assert.Equal(1, UnityEngine.Debug.ErrorCount);
         Assert.Contains("[StartScreen] World: City", GameHost.Screen);
+
+        // built again, coins and worlds that change later reach the new scene only: the old labels keep their texts, one world is built
+        var oldLabels = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.name.EndsWith("CoinsLabel") || t.name == "UnlockDistance").ToList();
+        var oldTexts = oldLabels.Select(t => t.text).ToList();
+        Program.Do("sroptions LoadMainScene");
+        GameHost.Run(1);
+        int pools = UnityEngine.Object.FindObjectsOfType<PathologicalGames.SpawnPool>().Length;
+        Program.Do("sroptions AddTonsOfCash");
+        Program.Do("sroptions UnlockNextWorld");
+        GameHost.Data.SetCurrentWorld(1);
+        GameHost.Run(2);
+        Assert.Equal(3, oldLabels.Count);
+        Assert.Equal(oldTexts, oldLabels.Select(t => t.text));
+        Assert.Equal(pools, UnityEngine.Object.FindObjectsOfType<PathologicalGames.SpawnPool>().Length);
+        Assert.Contains("UnlockDistance: 2000", GameHost.Screen);
     }
 
     // 13. Quality

@@ -157,6 +157,7 @@ public class AdManager : MonoBehaviour
     public void HandleOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         Debug.Log("HandleOnAdFailedToLoad event received with error: " + args.AdError);
+        rewardedVideoAd.LoadAd();
     }
 
     public void HandleOnAdShown(object sender, EventArgs args)

@@ -209,14 +209,14 @@ public class CarsControllerUI : MonoBehaviour {
     }
 
     private float FindClosest(float currPos) {
-        int index = Mathf.CeilToInt(currPos / carOffset);
+        int index = Mathf.FloorToInt(currPos / carOffset);
         if (index < 0)
             index = 0;
         if (index >= carsPositions.Count) {
             index = carsPositions.Count - 1;
         }
 
-        if (index == 0 || index == cars.Count - 1)
+        if (index == cars.Count - 1)
             return carsPositions[index];
 
         var leftPos = carsPositions[index];

@@ -10,6 +10,6 @@ public class CoinsBlockUI : MonoBehaviour
 	{
 		GameData.Instance
 			.ObserveEveryValueChanged(a => a.Coins)
-			.SubscribeToText(labelCoins);
+			.SubscribeToText(labelCoins).AddTo(gameObject);
 	}
 }

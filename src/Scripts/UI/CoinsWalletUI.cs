@@ -28,7 +28,7 @@ public class CoinsWalletUI : MonoBehaviour
 		coinsLabel.text = GameData.Instance.Coins.ToString();
 
 		GameData.Instance.ObserveEveryValueChanged<GameData, int>(a => a.Coins)
-			.Subscribe(OnCoinsChange);
+			.Subscribe(OnCoinsChange).AddTo(gameObject);
 	}
 
 	private void OnCoinsChange(int coins)

@@ -25,7 +25,7 @@ public class DistanceGaugeUI : MonoBehaviour
 	{
 		gameData = GameData.Instance;
 		gameData.ObserveEveryValueChanged(a => a.CurrentWorldId)
-			.Subscribe(OnWorldChanged);
+			.Subscribe(OnWorldChanged).AddTo(gameObject);
 		PlayerProxy.Instance.CurrentPlayer
 			.Subscribe(a =>
 			{
@@ -72,7 +72,7 @@ public class DistanceGaugeUI : MonoBehaviour
 		}
 
 		currWolrd = gameData.CurrentWorld.ObserveEveryValueChanged(a => a.MaxDistance)
-			.Subscribe(OnMaxDistanceChange);
+			.Subscribe(OnMaxDistanceChange).AddTo(gameObject);
 	}
 
 	private void OnMaxDistanceChange(int newMaxDistance)

@@ -71,7 +71,7 @@ public class WorldMakerAdv : MonoBehaviour
                     Debug.LogError("Unable to load world with id: " + a + " and resource name:" + resourceName);
 
                 OnWorldDefChanged();
-            });
+            }).AddTo(gameObject);
 		InitCloud();
 		
 	}

@@ -23,6 +23,7 @@ public class InputManager : MonoBehaviour
         if (_instance != null && _instance != this)
         {
             GameObject.Destroy(gameObject);
+            return;
         }
 
         _instance = this;

@@ -10,7 +10,7 @@ public class NoAdsProductAvailability : MonoBehaviour
 	{
 		GameData.Instance
 			.ObserveEveryValueChanged(a => a.PremiumMode)
-			.Subscribe(_SwitchNoAdsIcon);
+			.Subscribe(_SwitchNoAdsIcon).AddTo(gameObject);
 		_SwitchNoAdsIcon(GameData.Instance.PremiumMode);
 		Debug.LogFormat("<color=green>{0}</color>", "NoAdsProductAvailability -> Awake: Premium" ,  GameData.Instance.PremiumMode);
 

@@ -67,7 +67,7 @@ public class SoundManager : MonoBehaviour
         }).AddTo(gameObject);
 
         OnSoundSettingsChange();
-        GameData.Instance.ObserveEveryValueChanged(a => a.SoundEnabled).Subscribe(OnSoundSettingsChange);
+        GameData.Instance.ObserveEveryValueChanged(a => a.SoundEnabled).Subscribe(OnSoundSettingsChange).AddTo(gameObject);
     }
 
     public void OnSoundSettingsChange(bool enabled = true)

@@ -40,7 +40,7 @@ public class CarPageUIController : MonoBehaviour
         }
 
         OnCoinsChanged();
-        GameData.Instance.ObserveEveryValueChanged(a => a.Coins).Subscribe(OnCoinsChanged);
+        GameData.Instance.ObserveEveryValueChanged(a => a.Coins).Subscribe(OnCoinsChanged).AddTo(gameObject);
 
     }
 

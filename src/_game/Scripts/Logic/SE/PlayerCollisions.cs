@@ -69,7 +69,7 @@ public class PlayerCollisions : BCollisionCallbacksDefault
 			if(Mathf.Abs(playerCar.Body.velocity.y) > 30)
 			{			
 				var vel = playerCar.Body.velocity;
-				vel.y = 30;
+				vel.y = Mathf.Clamp(vel.y, -30, 30);
 
 				if(Application.isEditor)
 				{
