@@ -8,8 +8,8 @@ public class FogControl : MonoBehaviour {
     void Update() {
         if (this.transform.localRotation.eulerAngles.x < angleXThreshold) {
             float angle = Mathf.Clamp(angleXThreshold - this.transform.localRotation.eulerAngles.x, 0, angleXThreshold);
-            float newFog = (float)angle / angleXThreshold;
-            RenderSettings.fogDensity = (float)((float)newFog) * amplitude + minAmount;
+            float newFog = angle / angleXThreshold;
+            RenderSettings.fogDensity = newFog * amplitude + minAmount;
         } else {
             RenderSettings.fogDensity = minAmount;
         }

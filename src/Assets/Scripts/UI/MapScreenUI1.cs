@@ -155,8 +155,8 @@ public class MapScreenUI1 : MonoBehaviour
                     Vector3 start = new Vector3 (roadLocalPosition.x + map.roadToNextPoint.rect.xMin, roadLocalPosition.y, 0);
                     Vector3 end = new Vector3 (roadLocalPosition.x + map.roadToNextPoint.rect.xMax, roadLocalPosition.y, 0);
                     
-                    Vector3 startRotated = (Quaternion) ( map.roadToNextPoint.localRotation) * (start - roadLocalPosition) + roadLocalPosition;
-                    Vector3 endRotated = (Quaternion) (map.roadToNextPoint.localRotation) * (end - roadLocalPosition) + roadLocalPosition;
+                    Vector3 startRotated = map.roadToNextPoint.localRotation * (start - roadLocalPosition) + roadLocalPosition;
+                    Vector3 endRotated = map.roadToNextPoint.localRotation * (end - roadLocalPosition) + roadLocalPosition;
                     
                     Vector3 deltaPosition = endRotated - startRotated;
                     flagObject.localPosition = startRotated + deltaPosition * progress;

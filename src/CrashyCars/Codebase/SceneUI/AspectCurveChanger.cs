@@ -64,7 +64,7 @@ public class AspectCurveChanger : MonoBehaviour
         float width = Screen.width;
         float height = Screen.height;
 
-        float aspect = (float)width / height;
+        float aspect = width / height;
 
         float currentValue = aspectConfig.Evaluate(aspect);
 

@@ -32,7 +32,7 @@ public class CarScrollController : MonoBehaviour
         foreach(var skin in ConfigData.Current.CarSkinsConfig.CarSkinsList)
         {
             CarPageUIController tmp;
-            tmp = (CarPageUIController) Instantiate(carPrefab , scrollContent);
+            tmp = Instantiate(carPrefab , scrollContent);
             tmp.SetCarViewData(skin);
             carsList.Add(tmp);
         }

@@ -99,10 +99,10 @@ public class PlayerCarEffects : MonoBehaviour
         ptGradPerfect = new Gradient();
         ptGradPerfect.SetKeys(
           new GradientColorKey[] { 
-              new GradientColorKey((Color32)new Color32(49, 96, 255, 255), 0f),
-              new GradientColorKey((Color32)new Color32(158, 211, 255, 255), 0.2f),
-              new GradientColorKey((Color32)new Color32(124, 110, 32, 255), 0.6f),
-              new GradientColorKey((Color32)new Color32(0, 0, 0, 255), 1f) },
+              new GradientColorKey(new Color32(49, 96, 255, 255), 0f),
+              new GradientColorKey(new Color32(158, 211, 255, 255), 0.2f),
+              new GradientColorKey(new Color32(124, 110, 32, 255), 0.6f),
+              new GradientColorKey(new Color32(0, 0, 0, 255), 1f) },
           new GradientAlphaKey[] { 
               new GradientAlphaKey(1f, 0f), 
               new GradientAlphaKey(1f, 0.77f),
@@ -111,10 +111,10 @@ public class PlayerCarEffects : MonoBehaviour
         ptGradNormal = new Gradient();
         ptGradNormal.SetKeys(
           new GradientColorKey[] { 
-              new GradientColorKey((Color32)new Color32(255, 33, 33, 255), 0f),
-              new GradientColorKey((Color32)new Color32(253, 223, 54, 255), 0.2f),
-              new GradientColorKey((Color32)new Color32(124, 110, 32, 255), 0.6f),
-              new GradientColorKey((Color32)new Color32(0, 0, 0, 255), 1f) },
+              new GradientColorKey(new Color32(255, 33, 33, 255), 0f),
+              new GradientColorKey(new Color32(253, 223, 54, 255), 0.2f),
+              new GradientColorKey(new Color32(124, 110, 32, 255), 0.6f),
+              new GradientColorKey(new Color32(0, 0, 0, 255), 1f) },
           new GradientAlphaKey[] { 
               new GradientAlphaKey(1f, 0f), 
               new GradientAlphaKey(1f, 0.77f),
@@ -326,7 +326,7 @@ public class PlayerCarEffects : MonoBehaviour
 
             if(i.name.Equals("body"))
             {
-                mainBodyPart = ((Transform)i).gameObject;
+                mainBodyPart = i.gameObject;
             }
 
             var _cache = new CacheTransData(i);
@@ -339,7 +339,7 @@ public class PlayerCarEffects : MonoBehaviour
         SoundManager.Upgrade();
         if(upgradeParticles.isPlaying)
         {
-            upgradeParticles.Emit((int)upgradeParticles.emission.GetBurst(0).maxCount);
+            upgradeParticles.Emit(upgradeParticles.emission.GetBurst(0).maxCount);
             upgradeParticles.time = 0f;
         }
         else
