@@ -135,7 +135,6 @@ public class GameController : MonoBehaviour
 		SetState(State.MainMenu);
 
 		LocalNotificationsManager.RegisterForLocalPush();
-		int reward = ConfigData.Current.DistancePrice.GetPrice(player.Distance, 1);
 	}
 
 	private void Player_OnCarFinished()

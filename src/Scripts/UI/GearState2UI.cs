@@ -90,11 +90,9 @@ public class GearState2UI : MonoBehaviour
     {
         float perc;
         float relPerc;
-        float angle;
 
         perc = 1 - Mathf.Pow(1 - (gearBox.SwitchTimeWindowTotal / gearBox.TimeToSwitch), gearBox.TimePower);
         relPerc = perc;
-        angle = startAngle - (1 - relPerc) * (startAngle - finishAngle);
 
         var fill = (relPerc) * (startAngle - finishAngle) / 360f;
         boostZoneImage.fillAmount = fill;

@@ -30,8 +30,6 @@ public class MapLocationButtonUI1 : MonoBehaviour
 
     private void InitButton()
     {
-        var worlds = ConfigData.Current.WorldsConfig.WorldConfigList;
-
         bg.color = mapSettings.GetMapSettings(EMapLocationType.Locked).locationBackgroundColor;
 
         if (WorldId > 0)

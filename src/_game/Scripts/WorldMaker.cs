@@ -117,9 +117,6 @@ public class WorldMaker : MonoBehaviour
 		if (player == null)
 			return;
 
-		float currentLength = 0f;
-		int i = 0;
-
 		WorldTileBlock block;
 		block = blockList.First.Value;
 
@@ -147,10 +144,7 @@ public class WorldMaker : MonoBehaviour
 
 			latestPoint = latestPoint + bl.EndPoint.localPosition;
 
-			currentLength += Mathf.Abs(bl.EndPoint.position.z - bl.StartPoint.position.z);
-
 			blockList.AddLast(bl);
-			i++;
 		}
 	}
 

@@ -148,9 +148,6 @@ public class WorldMakerAdv : MonoBehaviour
 		if (player == null || worldDef == null)
 			return;
 		
-		float currentLength = 0f;
-		int i = 0;
-		
 		WorldTileBlock block;
 		block = blockList.First.Value;
 		
@@ -176,10 +173,7 @@ public class WorldMakerAdv : MonoBehaviour
 			
 			latestPoint = pos + bl.EndPoint.localPosition;
 			
-			currentLength += Mathf.Abs(bl.EndPoint.position.z - bl.StartPoint.position.z);
-			
 			blockList.AddLast(bl);
-			i++;
 		}
     }
 

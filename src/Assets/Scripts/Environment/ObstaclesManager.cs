@@ -134,9 +134,8 @@ public class ObstaclesManager : MonoBehaviour
 
 					for (; i < amountOfObjectsAhead; i++)
 					{
-						Transform currentSpawn = null;
 						int poolIndex = UnityEngine.Random.Range(0, pools.Count);
-						currentSpawn = obstaclesPool.Spawn(pools[poolIndex].prefab);
+						Transform currentSpawn = obstaclesPool.Spawn(pools[poolIndex].prefab);
 
 						if (currentSpawn == null)
 							continue;

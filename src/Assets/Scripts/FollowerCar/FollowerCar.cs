@@ -132,7 +132,6 @@ public class FollowerCar : MonoBehaviour
 		{
 			case State.AdjustForDestroy:
 				float newZ = Mathf.Lerp(transform.position.z, player.transform.position.z + 100 * Mathf.Clamp01(player.transform.position.y / 130), 6 * Time.deltaTime);
-				float newX = Mathf.Lerp(transform.position.x, player.transform.position.x, Time.deltaTime);
 				Vector3 newPosition = transform.position;
 				newPosition.z = newZ;
 				newPosition.x = player.transform.position.x;

@@ -108,13 +108,11 @@ public class MapScreenUI1 : MonoBehaviour
     private void RefreshForActiveWorld()
     {
         int activeId = gameData.CurrentWorldId;
-        MapLocation activeMap = null;
         flagObject.gameObject.SetActive(false);
         foreach (MapLocation map in locations)
         {
             if (map.locationId == activeId)
             {
-                activeMap = map;
                 map.Activate();
                 map.locationButton.SetForCurrentWorld();
             }

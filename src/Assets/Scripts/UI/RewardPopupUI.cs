@@ -111,7 +111,6 @@ public class RewardPopupUI : MonoBehaviour
     {
 		coinsParticles.Emit(50);
         UIManager.HideUiElement("GameOverPopup", "MainScreen");
-		float	start = Time.time;
         while ( coinsParticles.isPlaying )
         {
             int numParticlesAlive = coinsParticles.GetParticles(particles);

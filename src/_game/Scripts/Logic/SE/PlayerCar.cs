@@ -130,12 +130,6 @@ public class PlayerCar : MonoBehaviour
 				Vector3 avel = Vector3.Lerp (body.angularVelocity, Vector3.zero, stabilizationSpeed * Time.deltaTime);
 				body.angularVelocity = avel;
 
-				float absVelZ = Mathf.Abs (body.velocity.y);
-				if (absVelZ == 0f) 
-				{
-					absVelZ = 1f;
-				}
-				float rotMag = body.transform.position.y / absVelZ;
 				Quaternion targetRot = Quaternion.Lerp (body.transform.rotation, Quaternion.identity, stabilizationSpeed * Time.deltaTime);
 
                 body.SetPositionAndRotation(this.transform.position + (body.velocity * Time.deltaTime), targetRot);
