@@ -30,7 +30,7 @@ public class CarItemUI : MonoBehaviour, IPointerClickHandler {
     }
 
     public void SetCar(ConfigData.CarSkin carSkin) {
-        var skinRes = Resources.Load<GameObject>("Players/GarageSkins/PlayerCar_" + carSkin.SkinId);
+        var skinRes = Resources.Load<GameObject>(Constants.ResourcesConstants.PATH_TO_GARAGE_SKINS + carSkin.SkinId);
         if (skinRes == null) {
             Debug.LogWarning("Car prefab with id: " + carSkin.SkinId + " has't been found");
             return;

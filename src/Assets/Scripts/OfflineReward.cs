@@ -204,7 +204,7 @@ public class OfflineReward : MonoBehaviour
     private void ReSetupTimer()
     {
         checkDailyTimer.Stop();
-        checkDailyTimer.Interval = GameData.Instance.dailyReward.timeToShiftCheck * 1000d;
+        checkDailyTimer.Interval = GameData.Instance.dailyReward.timeToShiftCheck * Constants.TimeConstants.MS_IN_SEC;
         checkDailyTimer.Start();
     }
 

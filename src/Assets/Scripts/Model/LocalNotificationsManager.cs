@@ -61,7 +61,7 @@ public class LocalNotificationsManager : MonoBehaviour
 
             foreach (int day in Constants.NotificationsReminders.kComeBackDays)
             {
-                int addingTime = day*24*60*60;
+                int addingTime = day * Constants.TimeConstants.SECONDS_IN_DAY;
                 double timeDifference = (now - gameData.FirstActivity).TotalSeconds;
                 double delay = (addingTime- timeDifference);
                 
@@ -138,7 +138,7 @@ public class LocalNotificationsManager : MonoBehaviour
     private bool IsAllowedTime(double delay)
     {
         var time = DateTime.Now.AddSeconds(delay);
-        var isAllowedTime = (time.Hour >= 9 && time.Hour < 21);
+        var isAllowedTime = (time.Hour >= Constants.NotificationsReminders.kPushLowerHourLimit && time.Hour < Constants.NotificationsReminders.kPushHigherHourLimit);
         return isAllowedTime;
     }
 
@@ -146,9 +146,9 @@ public class LocalNotificationsManager : MonoBehaviour
     {
         var time = DateTime.Now.AddSeconds(delay);
 
-        var toNine = 9 - time.Hour;
-        var toMidNight = (24 - time.Hour) + 9;
-        var fullAddTime = time.Hour < 9 ? toNine : (time.Hour >= 21 ? toMidNight : 0);
+        var toNine = Constants.NotificationsReminders.kPushLowerHourLimit - time.Hour;
+        var toMidNight = (Constants.NotificationsReminders.kHoursInDay - time.Hour) + Constants.NotificationsReminders.kPushLowerHourLimit;
+        var fullAddTime = time.Hour < Constants.NotificationsReminders.kPushLowerHourLimit ? toNine : (time.Hour >= Constants.NotificationsReminders.kPushHigherHourLimit ? toMidNight : 0);
 
         var newTime = time.AddHours(fullAddTime);
         var newDelay = newTime - time;

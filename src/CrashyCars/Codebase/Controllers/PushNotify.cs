@@ -81,12 +81,12 @@ public class PushNotify
         var hour = now.Hour;
         var nextDay = now.AddDays(1);
 
-        if (hour >= 9 && hour <= 21)
+        if (hour >= NotificationsReminders.kPushLowerHourLimit && hour <= NotificationsReminders.kPushHigherHourLimit)
             return nextDay;
 
         if (hour <= 3)
-            return nextDay.Date.AddHours(21);
+            return nextDay.Date.AddHours(NotificationsReminders.kPushHigherHourLimit);
 
-        return nextDay.Date.AddHours(9);
+        return nextDay.Date.AddHours(NotificationsReminders.kPushLowerHourLimit);
     }
 }

@@ -17,7 +17,7 @@ public struct DailyReward
         this.lastCollectedTime = newLastCollectedTime;
         this.dayNumber = 0;
         this.dailyRewardVal = 0;
-        this.timeToShiftCheck = 86400d;
+        this.timeToShiftCheck = Constants.TimeConstants.SECONDS_IN_DAY;
     }
 
     private void Reset()
@@ -30,7 +30,7 @@ public struct DailyReward
         this.lastCollectedTime = DateTime.UtcNow;
         this.dayNumber++;
 
-        if (this.dayNumber >= 7)
+        if (this.dayNumber >= Constants.TimeConstants.DAYS_IN_WEEK)
         {
             Reset();
         }
@@ -40,9 +40,9 @@ public struct DailyReward
     {
         TimeSpan currentDateTimes = DateTime.UtcNow - this.lastCollectedTime;
 
-        if (currentDateTimes.TotalSeconds < 86400d)
+        if (currentDateTimes.TotalSeconds < Constants.TimeConstants.SECONDS_IN_DAY)
         {
-            this.timeToShiftCheck = 86400d - currentDateTimes.TotalSeconds;
+            this.timeToShiftCheck = Constants.TimeConstants.SECONDS_IN_DAY - currentDateTimes.TotalSeconds;
             return false;
         }
 
@@ -50,13 +50,13 @@ public struct DailyReward
 
         if (offlineReward.TotalMinutes <= GameSettings.Instance.MinutesBettwenDailyReward)
         {
-            this.timeToShiftCheck = (GameSettings.Instance.MinutesBettwenDailyReward - offlineReward.TotalMinutes) * 60;
+            this.timeToShiftCheck = (GameSettings.Instance.MinutesBettwenDailyReward - offlineReward.TotalMinutes) * Constants.TimeConstants.SEC_IN_MIN;
             return false;
         }
 
-        this.timeToShiftCheck = 86400d;
+        this.timeToShiftCheck = Constants.TimeConstants.SECONDS_IN_DAY;
 
-        if (currentDateTimes.TotalSeconds > 172800d)
+        if (currentDateTimes.TotalSeconds > Constants.TimeConstants.SECONDS_IN_TWO_DAYS)
         {
             Reset();
         }
