@@ -125,7 +125,7 @@ public class RulesTests
         // the upgrades' prices (level 2 in world 0), refused one coin short, taken when there are enough
         var car = world.car;
         Assert.Equal(new[] { 100, 600, 120, 200, 80 },
-            new[] { car.GetNextEnginePrice(), car.GetNextGearsPrice(), car.GetNextAeroPrice(), data.GetNextOfflinePrice(), car.GetNextNtroPrice() });
+            new[] { car.GetNextEnginePrice(), car.GetNextGearsPrice(), car.GetNextAeroPrice(), data.GetNextOfflinePrice(), car.GetNextNitroPrice() });
         data.Coins = 99;
         Assert.False(car.UpgradeEngine());
         data.Coins = 119;
@@ -146,7 +146,7 @@ public class RulesTests
         Assert.Equal(100000, data.Coins);
 
         // save and load
-        data.UnockSkinId(2);
+        data.UnlockSkinId(2);
         data.Save();
         GameHost.SetStatic(typeof(GameData), "_instance", null);
         var loaded = GameData.Instance;

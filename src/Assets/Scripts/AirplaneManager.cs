@@ -22,7 +22,7 @@ public class AirplaneManager : MonoBehaviour
 
     private PlayerCar currentPlayer;
     private Vector3 iVelocity;
-    private State currnetState;
+    private State currentState;
     private Transform carTR;
     private Transform airPlaneTR;
     private float sqrD = 16;
@@ -61,7 +61,7 @@ public class AirplaneManager : MonoBehaviour
 
     private void SetState(State newState)
     {
-        if (currnetState == newState)
+        if (currentState == newState)
             return;
 
         switch (newState)
@@ -81,12 +81,12 @@ public class AirplaneManager : MonoBehaviour
                 break;
         }
 
-        currnetState = newState;
+        currentState = newState;
     }
 
     private void LateUpdate()
     {
-        switch (currnetState)
+        switch (currentState)
         {          
             case State.PreArmed:
                 if (carTR.position.y > minimalHeight)

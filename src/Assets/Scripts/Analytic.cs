@@ -19,7 +19,7 @@ public class Analytic
 
     public static void FinishRace(int score)
     {
-        int l = (int)(score / 1000f);
+        int km = (int)(score / 1000f);
 
         GameAnalytics.NewProgressionEvent(GAProgressionStatus.Complete, "gameworld" + GameData.Instance.CurrentWorldId, score);
         Dictionary<string, object> props = new Dictionary<string, object>();
@@ -30,7 +30,7 @@ public class Analytic
         props.Add("nitro", gameData.CurrentWorld.car.NitroLevel);
         props.Add("config", GameSettings.Instance.ConfigIndex);
 
-        FB.LogAppEvent("Finish_World_" + GameData.Instance.CurrentWorldId + "_" + l, null, null);
+        FB.LogAppEvent("Finish_World_" + GameData.Instance.CurrentWorldId + "_" + km, null, null);
     }
 
     public static void LogException(Exception ex)

@@ -139,22 +139,22 @@ public class GameController : MonoBehaviour
 
 	private void Player_OnCarFinished()
 	{
-		DestroyAndFinshRace();
+		DestroyAndFinishRace();
 	}
 
 	private void Player_OnCarDestroyed()
 	{
-		DestroyAndFinshRace();
+		DestroyAndFinishRace();
 	}
 
-	void DestroyAndFinshRace()
+	void DestroyAndFinishRace()
 	{
 		StartCoroutine(DestroyCarSequence()) ;
 	}
 
 	IEnumerator DestroyCarSequence()
 	{
-		if (GameSettings.Instance.ForceInceasedTimescale)
+		if (GameSettings.Instance.ForceIncreasedTimescale)
 			Time.timeScale = 1f;
 
 		yield return carEffects.DestroyCarEffect();
@@ -219,7 +219,7 @@ public class GameController : MonoBehaviour
 					gameUI.ShowStartScreen();
 				}
 
-				carEffects.ResetDestryedCar();
+				carEffects.ResetDestroyedCar();
 				player.ResetCarPosition();
 				
 				gameUI.HideGearBoxUI(true);
@@ -242,7 +242,7 @@ public class GameController : MonoBehaviour
 			case State.Playing:
 				cameraCtrl.SwitchToNormal();
 				chkPtMaker.RefreshForCurrentWorld();
-				carEffects.ResetDestryedCar();
+				carEffects.ResetDestroyedCar();
 				player.SetState(PlayerCar.State.Running);
 				gameUI.ShowGearBoxUI();
 				worldMaker.ClearAndBuild();

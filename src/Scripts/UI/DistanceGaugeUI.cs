@@ -19,7 +19,7 @@ public class DistanceGaugeUI : MonoBehaviour
 	private float lastDistance;
 	private float distance;
 
-	private IDisposable currWolrd; //worlds events
+	private IDisposable currWorld; //worlds events
 
 	private void Start()
 	{
@@ -66,12 +66,12 @@ public class DistanceGaugeUI : MonoBehaviour
 		lastDistance = 0;
 		distance = 0;
 
-		if (currWolrd != null)
+		if (currWorld != null)
 		{
-			currWolrd.Dispose();
+			currWorld.Dispose();
 		}
 
-		currWolrd = gameData.CurrentWorld.ObserveEveryValueChanged(a => a.MaxDistance)
+		currWorld = gameData.CurrentWorld.ObserveEveryValueChanged(a => a.MaxDistance)
 			.Subscribe(OnMaxDistanceChange).AddTo(gameObject);
 	}
 

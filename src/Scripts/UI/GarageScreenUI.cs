@@ -28,10 +28,10 @@ public class GarageScreenUI : MonoBehaviour
 		carsController.SetOnRefreshFinishedCallback(OnRefreshFinishedCallback);
 		carsController.SetCarsList(ConfigData.Current.CarSkinsConfig.CarSkinsList);
 		carsController.MoveTo(GameData.Instance.CarSkinId, instantMove: true);
-		GameObject gameObject = GameObject.FindGameObjectWithTag("MainCamera");
-		if (gameObject != null)
+		GameObject mainCameraObject = GameObject.FindGameObjectWithTag("MainCamera");
+		if (mainCameraObject != null)
 		{
-			gameCamera = gameObject.GetComponent<Camera>();
+			gameCamera = mainCameraObject.GetComponent<Camera>();
 		}
 	}
 
@@ -101,10 +101,10 @@ public class GarageScreenUI : MonoBehaviour
 			return;
 		}
 		selectedCar.SetCurrent(current: false);
-		bool flag = GameData.Instance.AvailableCarSkins.Contains(selectedCar.carSkin.SkinId);
-		useButton.Active = flag;
-		buyButton.Active = !flag;
-		if (!flag)
+		bool isOwned = GameData.Instance.AvailableCarSkins.Contains(selectedCar.carSkin.SkinId);
+		useButton.Active = isOwned;
+		buyButton.Active = !isOwned;
+		if (!isOwned)
 		{
 			buyButton.Interactable = GameData.Instance.HasEnoughCoins(selectedCar.carSkin.SkinPrice);
 		}
@@ -112,25 +112,25 @@ public class GarageScreenUI : MonoBehaviour
 
 	private void SetCurrentCar()
 	{
-		GameObject gameObject;
+		GameObject carObject;
 		if (!cachedSelectedCars.ContainsKey(selectedCar.carSkin.SkinId))
 		{
-			gameObject = Instantiate(selectedCar.carGO, currentCarRoot, false);
-			cachedSelectedCars.Add(selectedCar.carSkin.SkinId, gameObject);
+			carObject = Instantiate(selectedCar.carGO, currentCarRoot, false);
+			cachedSelectedCars.Add(selectedCar.carSkin.SkinId, carObject);
 		}
 		else
 		{
-			gameObject = cachedSelectedCars[selectedCar.carSkin.SkinId];
+			carObject = cachedSelectedCars[selectedCar.carSkin.SkinId];
 		}
 		if (currentCarGO != null)
 		{
 			currentCarGO.SetActive(value: false);
 		}
-		if (!gameObject.activeSelf)
+		if (!carObject.activeSelf)
 		{
-			gameObject.SetActive(value: true);
+			carObject.SetActive(value: true);
 		}
-		currentCarGO = gameObject;
+		currentCarGO = carObject;
 	}
 
 	public void Buy()
@@ -142,7 +142,7 @@ public class GarageScreenUI : MonoBehaviour
 			car.SetCurrent(current: false);
 		}
 		GameData.Instance.DeductCoins(selectedCar.carSkin.SkinPrice);
-		GameData.Instance.UnockSkinId(selectedCar.carSkin.SkinId);
+		GameData.Instance.UnlockSkinId(selectedCar.carSkin.SkinId);
 		selectedCar.SetPrice(0);
 		buyButton.Active = false;
 		ApplySelectedCar();

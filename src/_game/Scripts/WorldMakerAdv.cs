@@ -114,7 +114,7 @@ public class WorldMakerAdv : MonoBehaviour
 		Resources.UnloadUnusedAssets();
 	}
 	
-	WorldDefData.WorldElement GetRandomeElement()
+	WorldDefData.WorldElement GetRandomElement()
 	{
 		return worldDef.Elements [UnityEngine.Random.Range (0, worldDef.Elements.Count)];
 		}
@@ -126,7 +126,7 @@ public class WorldMakerAdv : MonoBehaviour
 		float currentLength = 0f;
 		while (currentLength < distanceAhead)
 		{
-			var element = GetRandomeElement();
+			var element = GetRandomElement();
 			Transform tr = worldBlocksPool.Spawn(element.tileBlock);
 			WorldTileBlock bl = tr.GetComponent<WorldTileBlock>();
 			
@@ -163,7 +163,7 @@ public class WorldMakerAdv : MonoBehaviour
 		
 		while (latestPoint.z - player.transform.position.z < distanceAhead)
 		{
-			var element = GetRandomeElement();
+			var element = GetRandomElement();
 			Transform tr = worldBlocksPool.Spawn(element.tileBlock, worldRoot);
 			
 			WorldTileBlock bl = tr.GetComponent<WorldTileBlock>();

@@ -110,7 +110,7 @@ public class GameData
             return (int) ConfigData.Current.Speed.GetPrice(AeroLevel+1);
         }
         
-        public int GetNextNtroPrice()
+        public int GetNextNitroPrice()
         {
             return (int) ConfigData.Current.Nitro.GetPrice(NitroLevel+1);
         }
@@ -350,7 +350,7 @@ public class GameData
         Save();
     }
 
-    public void UnockSkinId(int newSkinId)
+    public void UnlockSkinId(int newSkinId)
     {
         CarSkinId = newSkinId;
 
@@ -379,18 +379,18 @@ public class GameData
         
         
         var worldConfig = ConfigData.Current.WorldsConfig.WorldConfigList.Find(a=>a.WorldId == CurrentWorld.id);
-        var nextWolrConfig = worldConfigList.Find(w => w.WorldId == CurrentWorldId + 1);
+        var nextWorldConfig = worldConfigList.Find(w => w.WorldId == CurrentWorldId + 1);
         
-        if (nextWolrConfig == null) 
+        if (nextWorldConfig == null) 
             return false;
         
         var world = Worlds.Find(p => p.id == CurrentWorldId+1);
         if (world != null) 
             return false;
 
-        bool avialable = CurrentWorld.MaxDistance >= worldConfig.UnlockDistance;
+        bool available = CurrentWorld.MaxDistance >= worldConfig.UnlockDistance;
 
-        return avialable;
+        return available;
     }
     
     public int GetLastUnlockedWorldId()

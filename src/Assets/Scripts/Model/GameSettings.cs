@@ -27,7 +27,7 @@ public class GameSettings : MonoBehaviour
     public bool RemoteDownload;
     public string ForceQ;
 
-    public bool ForceInceasedTimescale
+    public bool ForceIncreasedTimescale
     {
 		get {
 			return true;

@@ -41,7 +41,7 @@ public class LocalNotificationsManager : MonoBehaviour
         ClearAllNotifications();
 
         if (paused)
-            SheduleComeBackNotifications();
+            ScheduleComeBackNotifications();
     }
 
     private void OnApplicationQuit()
@@ -50,10 +50,10 @@ public class LocalNotificationsManager : MonoBehaviour
             return;
 
         ClearAllNotifications();
-        SheduleComeBackNotifications();
+        ScheduleComeBackNotifications();
     }
 
-    private void SheduleComeBackNotifications()
+    private void ScheduleComeBackNotifications()
     {
         try
         {

@@ -17,9 +17,9 @@ public class CameraViewportAdjuster : MonoBehaviour
 
     private void SetGarageCameraViewport()
     {
-        var scallerOperateValue = uiCanvasScaler.matchWidthOrHeight == 1 ? uiCanvasScaler.referenceResolution.y : uiCanvasScaler.referenceResolution.x;
+        var scalerOperateValue = uiCanvasScaler.matchWidthOrHeight == 1 ? uiCanvasScaler.referenceResolution.y : uiCanvasScaler.referenceResolution.x;
 
-        var newXVal = ( 1-targetRectTransform.sizeDelta.x * Screen.height / (scallerOperateValue * Screen.width)) / 2;
+        var newXVal = ( 1-targetRectTransform.sizeDelta.x * Screen.height / (scalerOperateValue * Screen.width)) / 2;
 
         var currentRect = targetCamera.rect;
         currentRect.x = newXVal;

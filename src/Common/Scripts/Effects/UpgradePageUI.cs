@@ -134,7 +134,7 @@ public class UpgradePageUI : MonoBehaviour
                 if(config.MaxNitro > 0)
 					currentStat.text += $"/{config.MaxNitro}";			
 
-                var upgradeNitroPriceCurrentVal  = gameData.CurrentWorld.car.GetNextNtroPrice();
+                var upgradeNitroPriceCurrentVal  = gameData.CurrentWorld.car.GetNextNitroPrice();
                 upgradePrice.text = upgradeNitroPriceCurrentVal .ToString();
 				upgradeButton.interactable = config.MaxNitro != gameData.CurrentWorld.car.NitroLevel && (upgradeNitroPriceCurrentVal <= coins);
 			    upgradeButton.gameObject.SetActive(config.MaxNitro != gameData.CurrentWorld.car.NitroLevel);

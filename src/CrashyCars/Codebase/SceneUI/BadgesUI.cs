@@ -51,7 +51,7 @@ public class BadgesUI : MonoBehaviour
         var offP = gameData.GetNextOfflinePrice();
         offlineBadge.gameObject.SetActive(offP <= coins);
 
-        var nitP = gameData.CurrentWorld.car.GetNextNtroPrice();
+        var nitP = gameData.CurrentWorld.car.GetNextNitroPrice();
         var canBeUpgrNitro = gameData.CurrentWorld.GetConfig().MaxNitro > gameData.CurrentWorld.car.NitroLevel;
         nitroBadge.gameObject.SetActive(canBeUpgrNitro && nitP <= coins);
     }

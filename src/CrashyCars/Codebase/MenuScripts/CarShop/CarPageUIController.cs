@@ -101,7 +101,7 @@ public class CarPageUIController : MonoBehaviour
         {
             CarScrollController.Instance.EmitCarSelected();
             SetSelected();
-            GameData.Instance.UnockSkinId(carSkin.SkinId);
+            GameData.Instance.UnlockSkinId(carSkin.SkinId);
             GameData.Instance.SetSkinId(carSkin.SkinId);
             CarScrollController.Instance.carSelected += OtherCarSelected;
         }

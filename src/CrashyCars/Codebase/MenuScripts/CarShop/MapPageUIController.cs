@@ -84,7 +84,7 @@ public class MapPageUIController : MonoBehaviour
         {
             CarScrollController.Instance.EmitCarSelected();
             SetSelected();
-            GameData.Instance.UnockSkinId(carSkin.SkinId);
+            GameData.Instance.UnlockSkinId(carSkin.SkinId);
             GameData.Instance.SetSkinId(carSkin.SkinId);
             CarScrollController.Instance.carSelected += OtherCarSelected;
         }

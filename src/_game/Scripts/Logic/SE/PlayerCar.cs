@@ -48,7 +48,7 @@ public class PlayerCar : MonoBehaviour
 	public Vector3 JumpVector = Vector3.forward;
 
 	private bool doStabilizePosition = false;
-	private bool needStablizePosition = false;
+	private bool needStabilizePosition = false;
 
 	protected State state;
 
@@ -84,9 +84,9 @@ public class PlayerCar : MonoBehaviour
 	{
 	}
 
-	private void OnGearBoxFinished(bool isDistroyed)
+	private void OnGearBoxFinished(bool isDestroyed)
 	{
-		if(isDistroyed)
+		if(isDestroyed)
 		{
 			gearBox.Stop ();
 			OnCarDestroyed ();
@@ -108,14 +108,14 @@ public class PlayerCar : MonoBehaviour
 	{
 	}
 
-	void PeformStabilize()
+	void PerformStabilize()
 	{
 		// position
 		if (body.transform.position.y > 30)
 		{
-			needStablizePosition = true;
+			needStabilizePosition = true;
 		}
-		if (needStablizePosition && !doStabilizePosition) 
+		if (needStabilizePosition && !doStabilizePosition) 
 		{
 			if (body.transform.position.y < 20) 
 			{
@@ -142,7 +142,7 @@ public class PlayerCar : MonoBehaviour
 			if (body.transform.position.y < 3f) 
 			{
 				doStabilizePosition = false;
-				needStablizePosition = false;
+				needStabilizePosition = false;
 			}
 		}
 	}
@@ -173,7 +173,7 @@ public class PlayerCar : MonoBehaviour
 
 			if (body.transform.position.y >= 200) {
 				Time.timeScale = Mathf.Lerp(Time.timeScale, GameSettings.Instance.HighSkyTimeSpeed, timeChangeSpeed * Time.smoothDeltaTime);
-			} else if (!GameSettings.Instance.ForceInceasedTimescale){
+			} else if (!GameSettings.Instance.ForceIncreasedTimescale){
 					if (Time.timeScale > 1.01f) {
 						Time.timeScale = Mathf.Lerp (Time.timeScale, 1f, timeChangeSpeed * Time.smoothDeltaTime);
 					} else if (Time.timeScale > 0f) {
@@ -262,7 +262,7 @@ public class PlayerCar : MonoBehaviour
             gearBox.Start();
 			LockPositionRotation();
 			doStabilizePosition = false;
-			needStablizePosition = false;
+			needStabilizePosition = false;
 			maxTopHeight = GameSettings.Instance.MaximumHeight;
 			break;
 

@@ -75,7 +75,7 @@ public class PlayerCarEffects : MonoBehaviour
     Gradient ptGradNormal;
     Gradient ptGradPerfect;
 
-    Dictionary<Transform, CacheTransData> cachedObjectes;
+    Dictionary<Transform, CacheTransData> cachedObjects;
     PlayerCar player;
 
     void Awake ()
@@ -83,7 +83,7 @@ public class PlayerCarEffects : MonoBehaviour
         player = GetComponent<PlayerCar>();
         collisions = GetComponent<PlayerCollisions>();
 
-        cachedObjectes = new Dictionary<Transform, CacheTransData>();
+        cachedObjects = new Dictionary<Transform, CacheTransData>();
         FillCache();
 
         rootParts.gameObject.SetActive(false);
@@ -319,7 +319,7 @@ public class PlayerCarEffects : MonoBehaviour
 
         foreach(Transform i in rootParts)
         {
-            if(cachedObjectes.ContainsKey(i))
+            if(cachedObjects.ContainsKey(i))
             {
                 continue;
             }
@@ -330,7 +330,7 @@ public class PlayerCarEffects : MonoBehaviour
             }
 
             var _cache = new CacheTransData(i);
-            cachedObjectes.Add(i, _cache);
+            cachedObjects.Add(i, _cache);
         }
     }
 
@@ -361,7 +361,7 @@ public class PlayerCarEffects : MonoBehaviour
         rootParts.gameObject.SetActive(true);
         mainBodyPart.SetActive(true);
 
-        foreach(var i in cachedObjectes.Values)
+        foreach(var i in cachedObjects.Values)
         {
             i.body.isKinematic = false;
             i.body.AddExplosionForce(explosionForce, transform.position, explosionRadius, explosionUpwards, ForceMode.Impulse);
@@ -374,7 +374,7 @@ public class PlayerCarEffects : MonoBehaviour
         mainBodyPart.SetActive(false);
     }
 
-    public void ResetDestryedCar ()
+    public void ResetDestroyedCar ()
     {
         bRigidBody.collisionFlags = BulletSharp.CollisionFlags.None;
         explodeParticles.Stop();
@@ -382,7 +382,7 @@ public class PlayerCarEffects : MonoBehaviour
         rootView.gameObject.SetActive(true);
         rootParts.gameObject.SetActive(false);
 
-        foreach(var i in cachedObjectes.Values)
+        foreach(var i in cachedObjects.Values)
         {
             i.Reset();
         }
