@@ -103,7 +103,7 @@ public class ObstaclesManager : MonoBehaviour
 		{
 			if (car.transform.position.y < 5)
 			{
-				if (car.Body.velocity.y < -0)
+				if (car.Body.velocity.y < 0)
 				{
 					// Check for behind
 					int i = 0;

@@ -221,7 +221,7 @@ public class FollowerCar : MonoBehaviour
 						changeDirCor = null;
 					}
 
-					_dir = 1 * dir;
+					_dir = dir;
 					changeDirCor = StartCoroutine(ChangeDirCor());
 				}
 
