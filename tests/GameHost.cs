@@ -82,6 +82,16 @@ public static class GameHost
         Run(30);
     }
 
+    // The lines the game logs (Debug's, the analytics stand-ins') while the action runs.
+    public static string Logged(Action action)
+    {
+        var log = new StringWriter();
+        var stdout = Console.Out;
+        Console.SetOut(log);
+        try { action(); } finally { Console.SetOut(stdout); }
+        return log.ToString();
+    }
+
     public static float GearTimer(GearBox gearBox)
     {
         return (float)typeof(GearBox).GetField("gearTimer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gearBox);

@@ -24,6 +24,15 @@ public class MenuTests
         RaceTests.RunUntil(() => GameHost.Screen.Contains("[StartScreen]"), 5);
         Assert.Contains("Record: " + distance, GameHost.Screen);
         Assert.Equal(distance / 1000f, progress.fillAmount, 4);
+
+        // the last world: no next world to name until its unlock distance is reached, then the world itself
+        GameHost.Data.Worlds.Add(new GameData.WorldData { id = 2 });
+        GameHost.Data.CurrentWorldId = 2;
+        GameHost.Run(0.1f);
+        Assert.DoesNotContain("NextWorld", GameHost.Screen);
+        GameHost.Data.CurrentWorld.MaxDistance = 3000;
+        GameUI.Instance.ShowStartScreen();
+        Assert.Contains("[StartScreen] World: Snow | NextWorld: Snow", GameHost.Screen);
         Assert.Equal(0, UnityEngine.Debug.ErrorCount);
     }
 }

@@ -25,7 +25,8 @@ public class RaceTests
     [Fact]
     public void FirstRaceShiftsJumpsPaysAndTheNextRaceShowsTheRecordLineThenBlowsWithoutATap()
     {
-        GameHost.Start();
+        // no jet in the sky (the remote JetOnSky is its chance in percent)
+        GameHost.Start(dir => System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "remote_settings.json"), "{\"JetOnSky\":0}"));
         // a second input manager goes, and who subscribes after it still hears the taps
         new GameObject("InputManager").AddComponent<InputManager>();
         EngineLoop.Frame();
@@ -50,11 +51,14 @@ public class RaceTests
         Assert.Equal(3, Box.CurrentGear);
         Assert.Contains("TooEarly: TOO EARLY", GameHost.Screen);
 
-        // the tutorial's last call holds the race until the tap, which is a perfect one
+        // the tutorial's last call (called once) holds the race until the tap, which is a perfect one
+        int lastCalls = 0;
+        Box.OnLastCall += () => lastCalls++;
         RunUntil(() => Time.timeScale == 0f, 5);
         float held = GameHost.GearTimer(Box);
         GameHost.Run(1);
         Assert.Equal(held, GameHost.GearTimer(Box));
+        Assert.Equal(1, lastCalls);
         Assert.Contains("TapNow: TAP NOW!", GameHost.Screen);
         GameHost.Tap();
         Assert.Equal(GearBox.State.NitroBoost, Box.CurrentState);
@@ -64,9 +68,22 @@ public class RaceTests
         // finish, the jump and the flight, the reward popup
         RunUntil(() => Box.CurrentState == GearBox.State.Finish, 5);
         RunUntil(() => GameHost.Car.CurrentState == PlayerCar.State.WaitForStop, 10);
+        // the police car comes under the flying car smoothly, not in one frame
+        var follower = GameHost.Find<FollowerCar>();
+        float carX = GameHost.Car.transform.position.x;
+        GameHost.Run(0.1f);
+        follower.GetComponent<BulletUnity.BRigidBody>().SetPositionAndRotation(new Vector3(carX + 4, 0.5f, follower.transform.position.z), Quaternion.identity);
+        EngineLoop.Frame();
+        Assert.True(follower.transform.position.x > carX + 3, "follower at " + follower.transform.position.x);
         RunUntil(() => GameHost.Car.transform.position.y > 20f, 5);
-        RunUntil(PopupShown);
+        var logged = GameHost.Logged(() => RunUntil(PopupShown));
         int distance = (int)GameHost.Car.Distance;
+        // the finish is logged with its score, the car's levels and the config; the follower's explosion played once
+        // and stopped; the jet did not come
+        Assert.Contains($"FB.LogAppEvent Finish_World_0_0 score={distance} engine=1 nitro=1 config=0", logged);
+        var explode = follower.GetComponentsInChildren<ParticleSystem>().First(p => p.name == "explodeParticles");
+        Assert.Equal((1, false), (explode.playCount, explode.isPlaying));
+        Assert.Equal("Disabled", typeof(AirplaneManager).GetField("currentState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameHost.Find<AirplaneManager>()).ToString());
         int reward = ConfigData.Current.DistancePrice.GetPrice(distance);
         Assert.True(distance > 300 && reward > 0);
         Assert.Contains($"Reward: {reward} | RewardButton: {reward} | DoubleRewardButton: {reward * 2} | Title: FINISH! | RaceDistance: {distance}", GameHost.Screen);

@@ -98,7 +98,7 @@ public class RulesTests
         var data = GameHost.Data;
         var world = data.CurrentWorld;
 
-        // SetDistance: the record only grows, the latest distances are kept, the unlock distance opens the next world once
+        // SetDistance: the record only grows, the latest ten distances are kept, the unlock distance opens the next world once
         Assert.False(data.SetDistance(999));
         Assert.False(data.SetDistance(500));
         Assert.Equal(999, world.MaxDistance);
@@ -113,6 +113,9 @@ public class RulesTests
         Assert.False(data.SetDistance(1999));
         Assert.True(data.SetDistance(2000));
         Assert.True(data.IsWorldUnlocked(2));
+        for (int d = 1; d <= 9; d++)
+            data.SetDistance(d);
+        Assert.Equal(new[] { 2000, 1, 2, 3, 4, 5, 6, 7, 8, 9 }, data.CurrentWorld.LatestDistances);
         data.SetCurrentWorld(0);
 
         // DeductCoins refuses more than there is
@@ -138,7 +141,10 @@ public class RulesTests
         Assert.False(car.UpgradeGears());
         Assert.Equal((1, 3, 1, 1, 1, 599), (car.EngineLevel, car.GearsLevel, car.AeroLevel, data.OfflineLevel, car.NitroLevel, data.Coins));
         data.Coins = 100 + 600 + 120 + 200 + 80;
-        Assert.True(car.UpgradeEngine() && car.UpgradeGears() && car.UpgradeAero() && data.UpgradeOfflineLevel() && car.UpgradeNitroLevel());
+        var logged = GameHost.Logged(() =>
+            Assert.True(car.UpgradeEngine() && car.UpgradeGears() && car.UpgradeAero() && data.UpgradeOfflineLevel() && car.UpgradeNitroLevel()));
+        foreach (var part in new[] { "Engine", "Gears", "Aero", "Offline", "Nitro" })
+            Assert.Contains("FB.LogAppEvent Upgrade_Wrld0_" + part + "_" + (part == "Gears" ? 4 : 2), logged);
         Assert.Equal((2, 4, 2, 2, 2, 0), (car.EngineLevel, car.GearsLevel, car.AeroLevel, data.OfflineLevel, car.NitroLevel, data.Coins));
         car.GearsLevel = ConfigData.Current.Gears.MaxGears;
         data.Coins = 100000;

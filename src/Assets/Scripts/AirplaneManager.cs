@@ -50,7 +50,7 @@ public class AirplaneManager : MonoBehaviour
         {
             case PlayerCar.State.WaitForStop:
                 float rd = UnityEngine.Random.Range(0, 100f);
-                bool willOccur = rd <= GameSettings.Instance.JetOnSky || true;
+                bool willOccur = rd <= GameSettings.Instance.JetOnSky;
                 if (willOccur)
                     SetState(State.PreArmed);
                 else

@@ -30,7 +30,7 @@ public class Analytic
         props.Add("nitro", gameData.CurrentWorld.car.NitroLevel);
         props.Add("config", GameSettings.Instance.ConfigIndex);
 
-        FB.LogAppEvent("Finish_World_" + GameData.Instance.CurrentWorldId + "_" + km, null, null);
+        FB.LogAppEvent("Finish_World_" + GameData.Instance.CurrentWorldId + "_" + km, null, props);
     }
 
     public static void LogException(Exception ex)

@@ -177,6 +177,7 @@ public class GameUI : MonoBehaviour {
             if (lastWorld != null) {
                 worldNames += (" -> "+Loc.Get(lastWorld.Name));
             }
+            nextUnlockLocation.gameObject.SetActive(true);
             nextUnlockLocation.text = worldNames;
         }
     }
@@ -339,7 +340,10 @@ public class GameUI : MonoBehaviour {
 
     public void ShowDeferredScreen() {
         if (hasDeferredScreen) {
-            ShowDailyRewardScreen();
+            if (deferredScreen.Key == "DailyReward")
+                ShowDailyRewardScreen();
+            else
+                UIManager.ShowUiElement(deferredScreen.Key, deferredScreen.Value);
             hasDeferredScreen = false;
         }
     }

@@ -26,6 +26,7 @@ public class OfflineReward : MonoBehaviour
     private bool isCheckingAd;
     private bool isCheckingReward;
     private Coroutine adCheckingRoutine;
+    private readonly object checkDailyLock = new object();
 
     WaitForSeconds realSec = new WaitForSeconds(1f);
 
@@ -72,10 +73,13 @@ public class OfflineReward : MonoBehaviour
 
     void OnCheckRewardTimerElapsed(object sender, ElapsedEventArgs e)
     {
-        if (checkDailyRoutine != null)
-            checkDailyRoutine.Dispose();
+        lock (checkDailyLock)
+        {
+            if (checkDailyRoutine != null)
+                checkDailyRoutine.Dispose();
 
-        checkDailyRoutine = Observable.FromCoroutine(RewardCheck).Subscribe();
+            checkDailyRoutine = Observable.FromCoroutine(RewardCheck).Subscribe();
+        }
     }
 
 
@@ -172,11 +176,26 @@ public class OfflineReward : MonoBehaviour
         }
         else
         {
-            if (checkDailyRoutine != null)
-                checkDailyRoutine.Dispose();
+            lock (checkDailyLock)
+            {
+                if (checkDailyRoutine != null)
+                    checkDailyRoutine.Dispose();
+            }
 
             if (!GameUI.Instance.shownDaily && !isCheckingReward)
                 StartCoroutine(RewardCheck());
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (checkDailyTimer != null)
+            checkDailyTimer.Dispose();
+
+        lock (checkDailyLock)
+        {
+            if (checkDailyRoutine != null)
+                checkDailyRoutine.Dispose();
         }
     }
 

@@ -134,7 +134,7 @@ public class FollowerCar : MonoBehaviour
 				float newZ = Mathf.Lerp(transform.position.z, player.transform.position.z + 100 * Mathf.Clamp01(player.transform.position.y / 130), 6 * Time.deltaTime);
 				Vector3 newPosition = transform.position;
 				newPosition.z = newZ;
-				newPosition.x = player.transform.position.x;
+				newPosition.x = Mathf.Lerp(transform.position.x, player.transform.position.x, Time.deltaTime);
 
 				Quaternion newRotation = Quaternion.Euler(0, turnPower * laneAngleRotate, 0);
 
@@ -323,7 +323,7 @@ public class FollowerCar : MonoBehaviour
 		explodeParticles.Play(true);
 		rootView.gameObject.SetActive(false);
 		yield return new WaitForSeconds(1f);
-		explodeParticles.Play(true);
+		explodeParticles.Stop(true);
 		transform.position = initialPosition;
 		SetState(State.Idle);
 	}

@@ -55,9 +55,11 @@ public class GearBox
 
 	    if(CurrentGear <= TotalGears)
 	    {
+		    float lastCallTime = TimeToSwitch - SwitchTimeWindowTotal * SwitchTimePerfect;
+		    bool beforeLastCall = gearTimer < lastCallTime;
 		    gearTimer += deltaTime;
 
-			if (CurrentGear <= TotalGears && gearTimer >= TimeToSwitch - SwitchTimeWindowTotal * SwitchTimePerfect)
+			if (CurrentGear <= TotalGears && beforeLastCall && gearTimer >= lastCallTime)
 		    {
 			    OnLastCall();
 		    }

@@ -34,7 +34,7 @@ public class GameData
             }
 
             LatestDistances.Add(newDistance);
-            if (LatestDistances.Count >= DistanceHistory)
+            if (LatestDistances.Count > DistanceHistory)
             {
                 LatestDistances.RemoveAt(0);
             }
@@ -157,6 +157,7 @@ public class GameData
             {
                 AeroLevel++;
                 GameData.Instance.Save();
+                Analytic.UserUpgrade("Aero", AeroLevel);
                 return true;
             }
             return false;

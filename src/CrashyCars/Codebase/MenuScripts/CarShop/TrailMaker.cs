@@ -49,6 +49,7 @@ public class TrailMaker : MonoBehaviour
 
     public void RemoveTrail(GameObject trail)
     {
+        objects.Remove(trail.transform);
         trailsPool.Despawn(trail.transform, transform);
     }
 
