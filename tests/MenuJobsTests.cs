@@ -27,7 +27,7 @@ public class MenuJobsTests
         {
             File.WriteAllText(Path.Combine(dir, "prefs.json"), prefs);
             if (remoteSettings != null)
-                File.WriteAllText(Path.Combine(dir, "remote_settings.json"), remoteSettings);
+                ServiceTests.RemoteSettings(dir, remoteSettings);
         });
     }
 
@@ -340,7 +340,7 @@ public class MenuJobsTests
     [Fact]
     public void AdCoinsButtonShowsWhileAnAdIsReadyAndWatchingPaysPayToViewCoins()
     {
-        GameHost.Start(dir => File.WriteAllText(Path.Combine(dir, "remote_settings.json"), "{\"PayToViewCoins\":250}"));
+        GameHost.Start(dir => ServiceTests.RemoteSettings(dir, "{\"PayToViewCoins\":250}"));
         GameHost.Click("WatchAd");
         Assert.Equal(250, (int)Saved()["Coins"]);
         GameHost.Click("WatchAd");

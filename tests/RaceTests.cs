@@ -26,7 +26,7 @@ public class RaceTests
     public void FirstRaceShiftsJumpsPaysAndTheNextRaceShowsTheRecordLineThenBlowsWithoutATap()
     {
         // no jet in the sky (the remote JetOnSky is its chance in percent)
-        GameHost.Start(dir => System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "remote_settings.json"), "{\"JetOnSky\":0}"));
+        GameHost.Start(dir => ServiceTests.RemoteSettings(dir, "{\"JetOnSky\":0}"));
         // a second input manager goes, and who subscribes after it still hears the taps
         new GameObject("InputManager").AddComponent<InputManager>();
         EngineLoop.Frame();

@@ -14,7 +14,7 @@ using Xunit;
 
 public class ServiceTests
 {
-    static void RemoteSettings(string dir, string json) => File.WriteAllText(Path.Combine(dir, "remote_settings.json"), json);
+    public static void RemoteSettings(string dir, string json) => File.WriteAllText(Path.Combine(dir, "remote_settings.json"), json);
 
     // 10. Notifications
     // The scheduled come-back notices: the given days after the first activity, moved by shift hours into 9:00-21:00.
